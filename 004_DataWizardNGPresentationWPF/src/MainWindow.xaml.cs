@@ -24,16 +24,16 @@ namespace DataWizardNG.Presentation.WPF
                 // The uploader folder under the shared application data directory is created
                 // first, so the file search below does not throw on a fresh machine.
                 if (!Directory.Exists(System.IO.Path.Combine(Environment.GetFolderPath(
-                    Environment.SpecialFolder.CommonApplicationData), "Vendorix", "Connect", "Data Uploader")))
+                    Environment.SpecialFolder.CommonApplicationData), "Corvanta", "Connect", "Data Uploader")))
                 {
                     Directory.CreateDirectory(System.IO.Path.Combine(Environment.GetFolderPath(
-                        Environment.SpecialFolder.CommonApplicationData), "Vendorix", "Connect", "Data Uploader"));
+                        Environment.SpecialFolder.CommonApplicationData), "Corvanta", "Connect", "Data Uploader"));
                 }
 
                 // Only top-level files named UploadChangedByService*.xml are removed; other files
                 // in the folder are left alone.
                 string[] xmlFiles = Directory.GetFiles(System.IO.Path.Combine(Environment.GetFolderPath(
-                    Environment.SpecialFolder.CommonApplicationData), "Vendorix", "Connect", "Data Uploader"),
+                    Environment.SpecialFolder.CommonApplicationData), "Corvanta", "Connect", "Data Uploader"),
                     "UploadChangedByService*.xml", SearchOption.TopDirectoryOnly);
 
                 if ((xmlFiles != null) && (xmlFiles.Length > 0))

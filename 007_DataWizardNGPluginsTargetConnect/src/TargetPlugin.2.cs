@@ -123,7 +123,7 @@ namespace DataWizardNG.Plugins.Target.ConnectTeacher
             // The local copy sits under the shared application data folder and has the same name
             // as the remote file. Each upload type therefore overwrites its own previous local
             // file.
-            string fileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Contoso", "Connect", "Data Uploader", GetFileName(upload));
+            string fileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Corvanta", "Connect", "Data Uploader", GetFileName(upload));
             bool tryAgain = true;
             while (tryAgain)
             {

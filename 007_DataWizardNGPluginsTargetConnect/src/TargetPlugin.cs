@@ -148,9 +148,9 @@ namespace DataWizardNG.Plugins.Target.ConnectTeacher
     {
       bool flag = true;
       // The file goes under the machine-wide application data folder, for example
-      // ...\SchoolNotify\Connect\Data Uploader\sdata.txt for a Student upload. If that folder does
+      // ...\Corvanta\Connect\Data Uploader\sdata.txt for a Student upload. If that folder does
       // not exist, the writer throws and the exception propagates.
-      string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "SchoolNotify", "Connect", "Data Uploader", this.GetFileName(upload));
+      string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Corvanta", "Connect", "Data Uploader", this.GetFileName(upload));
       while (flag)
       {
         try

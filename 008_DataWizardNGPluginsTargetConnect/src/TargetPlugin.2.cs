@@ -461,13 +461,13 @@ namespace DataWizardNG.Plugins.Target.ConnectNG
             if (!Directory.Exists(Path.Combine(new[]
                 {
                     Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-                    "ExampleVendor", "Connect", "Data Uploader", "Backups"
+                    "Corvanta", "Connect", "Data Uploader", "Backups"
                 })))
             {
                 Directory.CreateDirectory(Path.Combine(new[]
                     {
                         Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-                        "ExampleVendor", "Connect", "Data Uploader", "Backups"
+                        "Corvanta", "Connect", "Data Uploader", "Backups"
                     }));
             }
 
@@ -476,7 +476,7 @@ namespace DataWizardNG.Plugins.Target.ConnectNG
             file = File.Create(Path.Combine(new[]
                 {
                     Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-                    "ExampleVendor", "Connect", "Data Uploader", "Backups", upload.Name.Trim() + ".txt"
+                    "Corvanta", "Connect", "Data Uploader", "Backups", upload.Name.Trim() + ".txt"
                 }));
 
             var nvcPlain = "Content-Disposition: form-data; name=\"{0}\"\r\n\r\n{1}";

@@ -483,17 +483,17 @@ namespace DataWizardNG.Plugins.Target.ConnectNG
             rs = http.GetRequestStream();
 
             // determine if the folder exists, if not create it, otherwise FileCreate will fail.
-            if (!Directory.Exists(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ExampleVendor", "Connect", "Data Uploader", "Backups")))
+            if (!Directory.Exists(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Corvanta", "Connect", "Data Uploader", "Backups")))
             {
                 // CreateDirectory builds every missing folder in the path, so one call covers the
                 // whole chain.
-                Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ExampleVendor", "Connect", "Data Uploader", "Backups"));
+                Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Corvanta", "Connect", "Data Uploader", "Backups"));
             }
 
             // The backup name is the trimmed upload name plus .txt; File.Create overwrites an
             // existing file of that name, so each upload, and each retry, replaces the last backup
             // for that name.
-            file = File.Create(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ExampleVendor", "Connect", "Data Uploader", "Backups", upload.Name.Trim() + ".txt"));
+            file = File.Create(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Corvanta", "Connect", "Data Uploader", "Backups", upload.Name.Trim() + ".txt"));
             string headerForm = "Content-Disposition: form-data; name=\"{0}\"\r\n\r\n{1}";
             string headerFile = "Content-Disposition: form-data; name=\"fFile\"; filename=\"{0}\"\r\nContent-Type: text/plain\r\n\r\n";
 

@@ -52,7 +52,7 @@ namespace DataWizardNG.Presentation.WPF.ViewModels
 
             // This is the shared CommonApplicationData folder. Only Changed events are handled;
             // created, renamed and deleted files raise nothing here.
-            fileSystemWatcher = new System.IO.FileSystemWatcher(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ExampleVendor", "ExampleNotifier", "Data Uploader"));
+            fileSystemWatcher = new System.IO.FileSystemWatcher(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Corvanta", "Connect", "Data Uploader"));
             fileSystemWatcher.Changed += FileSystemWatcherChanged;
             fileSystemWatcher.EnableRaisingEvents = true;
 
@@ -507,7 +507,7 @@ namespace DataWizardNG.Presentation.WPF.ViewModels
         private void CreateUploadNowFile()
         {
             // Creates an empty file; only its name carries information.
-            var fs = new System.IO.FileStream(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ExampleVendor", "ExampleNotifier", "Data Uploader", "UploadNow" + DateTime.Now.Ticks + ".xml"), System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None);
+            var fs = new System.IO.FileStream(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Corvanta", "Connect", "Data Uploader", "UploadNow" + DateTime.Now.Ticks + ".xml"), System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None);
             fs.Close();
             fs.Dispose();
         }
