@@ -10,10 +10,15 @@ namespace DataWizardNG.Tests
     [Collection("DataFolder")]
     public class SerializerTests
     {
+        public SerializerTests()
+        {
+            Directory.CreateDirectory(DataFolder.Path);
+        }
+
         [Fact]
         public void Uploads_are_written_and_read_back_and_a_failed_status_comes_back_ready()
         {
-            var folder = DataFolder.Path;
+            DataFolder.Delete("TestUploads.xml");
             var first = new UploadItem { Id = Guid.NewGuid(), Name = "Staff", Status = "Failed", DataSourceName = "Delimited Text File", Enabled = true, Frequency = "At 9:00 every Monday", LastRunResult = "Error", LastRunTime = new DateTime(2026, 12, 1, 9, 0, 0), SqlQueryName = "", NextRunTime = new DateTime(2026, 12, 7, 9, 0, 0), RetryCount = 2, UploadNow = true, ProductType = "Connect 5", UploadType = "Contacts" };
             var second = new UploadItem { Id = Guid.NewGuid(), Name = "Parents", Status = "Running", DataSourceName = "ODBC", Enabled = false, Frequency = "", LastRunResult = "", LastRunTime = null, SqlQueryName = "Custom SQL Query", NextRunTime = new DateTime(2026, 12, 8, 10, 30, 0), ProductType = "BelveRel (Global)", UploadType = "Contacts" };
             var uploads = new Uploads();
@@ -55,15 +60,12 @@ namespace DataWizardNG.Tests
         [Fact]
         public void Upload_history_is_read_back_newest_first_and_filtered_by_upload_id()
         {
-            var folder = DataFolder.Path;
             var id = Guid.NewGuid();
             var history = new UploadHistory { UploadHistoryItems = new SafeObservable<UploadHistoryItem>() };
             history.UploadHistoryItems.Add(new UploadHistoryItem { Name = "Old", UploadId = id, CompletedOn = new DateTime(2026, 11, 1, 8, 0, 0), DataSourceName = "ODBC", ErrorMessage = "", StackTrace = "", Result = "Success", CompletedUploadId = "17", ProductType = "Connect 5", UploadType = "Contacts" });
             history.UploadHistoryItems.Add(new UploadHistoryItem { Name = "New", UploadId = id, CompletedOn = new DateTime(2026, 12, 1, 8, 0, 0), DataSourceName = "ODBC", ErrorMessage = "Timeout", StackTrace = "at x", Result = "Failed", CompletedUploadId = "", ProductType = "Connect 5", UploadType = "Contacts" });
             history.UploadHistoryItems.Add(new UploadHistoryItem { Name = "Other", UploadId = Guid.NewGuid(), CompletedOn = new DateTime(2026, 12, 2, 8, 0, 0), DataSourceName = "ODBC", ErrorMessage = "", StackTrace = "", Result = "Success", CompletedUploadId = "", ProductType = "DordeDex", UploadType = "Contacts" });
-            var saved = Path.Combine(folder, "UploadHistory.xml");
-            var backup = File.Exists(saved) ? File.ReadAllText(saved) : null;
-            try
+            using (DataFolder.Keep("UploadHistory.xml"))
             {
                 history.Serialize();
 
@@ -78,16 +80,11 @@ namespace DataWizardNG.Tests
                 Assert.Equal("17", one.UploadHistoryItems[1].CompletedUploadId);
                 Assert.Equal(id, one.UploadHistoryItems[1].UploadId);
             }
-            finally
-            {
-                if (backup == null) File.Delete(saved); else File.WriteAllText(saved, backup);
-            }
         }
 
         [Fact]
         public void A_full_upload_is_written_with_its_headers_and_read_back_by_id()
         {
-            var folder = DataFolder.Path;
             var upload = new Upload { Name = "Students", ProductType = "Connect 5", UploadType = "Contacts", Username = "admin", Password = "secret", StartDate = new DateTime(2026, 12, 1), StartTime = new DateTime(2026, 12, 1, 14, 30, 0), ContainsHeaderRow = true };
             upload.DataSourceProperties["Name"] = "Delimited Text File";
             upload.DataSourceProperties["FileName"] = "/tmp/students.csv";
@@ -102,7 +99,7 @@ namespace DataWizardNG.Tests
             upload.Headers.Add(new HeaderItem("last name", 1, new[] { "FIRST NAME", "LAST NAME" }));
 
             upload.Serialize();
-            var file = Path.Combine(folder, upload.Id + ".xml");
+            var file = Path.Combine(DataFolder.Path, upload.Id + ".xml");
             var headers = System.Xml.Linq.XDocument.Load(file).Descendants("Header").Select(x => (string)x.Attribute("Position") + "=" + (string)x.Attribute("Name")).ToArray();
             var read = new Upload();
             read.Deserialize(upload.Id);
@@ -129,7 +126,6 @@ namespace DataWizardNG.Tests
         [Fact]
         public void An_auto_notification_upload_keeps_its_notification_settings()
         {
-            var folder = DataFolder.Path;
             var upload = new Upload { Name = "Closing", ProductType = "Connect 5", UploadType = "Auto Notification" };
             upload.AutoNotification.TemplateName = "Snow day";
             upload.AutoNotification.ContactType = ContactTypeEnum.Staff;
