@@ -1,5 +1,6 @@
 /*
- * Code-behind for the DSN, credentials and query form; it only loads the XAML layout.
+ * Code-behind for the DSN, credentials and query form; it loads the XAML layout and passes the
+ * password on.
  */
 using System.Windows.Controls;
 
@@ -13,6 +14,14 @@ namespace DataWizardNG.Plugins.Source.Generic.Odbc
         public DataSourceView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// A PasswordBox cannot be bound, so its text is handed to the view model here.
+        /// </summary>
+        private void OnPasswordChanged(object sender, System.Windows.RoutedEventArgs e)
+        {
+            ((DataSourceViewModel)DataContext).Password = Password.Password;
         }
     }
 }
