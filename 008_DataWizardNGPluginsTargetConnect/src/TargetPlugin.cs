@@ -248,7 +248,7 @@ namespace DataWizardNG.Plugins.Target.ConnectNG
         private string translateTimezone(string timezoneEnum)
         {
             // Maps six zone names to the numeric strings the fNTITimeZone field carries; any other
-            // name, such as "EST", is returned unchanged. The input is the enum's ToString() text,
+            // name, such as "ET", is returned unchanged. The input is the enum's ToString() text,
             // so matching is on member names.
             string awsid = timezoneEnum;
 
@@ -296,28 +296,28 @@ namespace DataWizardNG.Plugins.Target.ConnectNG
             switch (cduZone)
             {
 
-                case ConnectTimeZoneEnum.EST:
+                case ConnectTimeZoneEnum.ET:
                     cduTimeZoneId = "Eastern Standard Time";
                     break;
-                case ConnectTimeZoneEnum.CST:
+                case ConnectTimeZoneEnum.CT:
                     cduTimeZoneId = "Central Standard Time";
                     break;
-                case ConnectTimeZoneEnum.MST:
+                case ConnectTimeZoneEnum.MT:
                     cduTimeZoneId = "Mountain Standard Time";
                     break;
-                case ConnectTimeZoneEnum.PST:
+                case ConnectTimeZoneEnum.PT:
                     cduTimeZoneId = "Pacific Standard Time";
                     break;
-                case ConnectTimeZoneEnum.AKST:
+                case ConnectTimeZoneEnum.AK:
                     cduTimeZoneId = "Alaskan Standard Time";
                     break;
-                case ConnectTimeZoneEnum.HST:
+                case ConnectTimeZoneEnum.HT:
                     cduTimeZoneId = "Hawaiian Standard Time";
                     break;
-                case ConnectTimeZoneEnum.AST:
+                case ConnectTimeZoneEnum.AT:
                     cduTimeZoneId = "Atlantic Standard Time";
                     break;
-                case ConnectTimeZoneEnum.AUSEDT:
+                case ConnectTimeZoneEnum.AZ:
                     cduTimeZoneId = "US Mountain Standard Time";
                     break;
                 case ConnectTimeZoneEnum.GMT:
