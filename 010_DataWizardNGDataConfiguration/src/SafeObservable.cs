@@ -1,14 +1,12 @@
 /*
  * An observable collection that may be changed from any thread (the FileSystemWatcher's among
- * them): changes are made under a lock, and change notifications are raised on the
+ * them): each change is made, and its notifications raised, under a lock on the
  * synchronization context the collection was created on, so bound views see them on their own
  * thread.
  */
 namespace DataWizardNG.Data.Configuration
 {
     using System.Collections.ObjectModel;
-    using System.Collections.Specialized;
-    using System.ComponentModel;
     using System.Threading;
 
     /// <summary>
@@ -23,7 +21,7 @@ namespace DataWizardNG.Data.Configuration
         private readonly object sync = new object();
 
         /// <summary>
-        /// The context the notifications are raised on, or null to raise them on the caller's thread.
+        /// The context changes are made on, or null to make them on the caller's thread.
         /// </summary>
         private readonly SynchronizationContext context = SynchronizationContext.Current;
 
@@ -46,67 +44,52 @@ namespace DataWizardNG.Data.Configuration
 
         protected override void InsertItem(int index, T item)
         {
-            lock (this.sync)
-            {
-                base.InsertItem(index, item);
-            }
+            this.Change(() => base.InsertItem(index, item));
         }
 
         protected override void RemoveItem(int index)
         {
-            lock (this.sync)
-            {
-                base.RemoveItem(index);
-            }
+            this.Change(() => base.RemoveItem(index));
         }
 
         protected override void SetItem(int index, T item)
         {
-            lock (this.sync)
-            {
-                base.SetItem(index, item);
-            }
+            this.Change(() => base.SetItem(index, item));
         }
 
         protected override void MoveItem(int oldIndex, int newIndex)
         {
-            lock (this.sync)
-            {
-                base.MoveItem(oldIndex, newIndex);
-            }
+            this.Change(() => base.MoveItem(oldIndex, newIndex));
         }
 
         protected override void ClearItems()
         {
-            lock (this.sync)
-            {
-                base.ClearItems();
-            }
-        }
-
-        protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
-        {
-            this.Raise(() => base.OnCollectionChanged(e));
-        }
-
-        protected override void OnPropertyChanged(PropertyChangedEventArgs e)
-        {
-            this.Raise(() => base.OnPropertyChanged(e));
+            this.Change(() => base.ClearItems());
         }
 
         /// <summary>
-        /// Runs a notification on the collection's own context.
+        /// Makes a change, with its notifications, under the lock on the collection's own
+        /// context, so a change from another thread never holds the lock while it waits on that
+        /// context.
         /// </summary>
-        /// <param name="notify">The notification.</param>
-        private void Raise(System.Action notify)
+        /// <param name="change">The change.</param>
+        private void Change(System.Action change)
         {
+            System.Action locked = () =>
+            {
+                lock (this.sync)
+                {
+                    change();
+                }
+            };
+
             if (this.context == null || this.context == SynchronizationContext.Current)
             {
-                notify();
+                locked();
             }
             else
             {
-                this.context.Send(state => notify(), null);
+                this.context.Send(state => locked(), null);
             }
         }
     }

@@ -29,11 +29,6 @@ namespace DataWizardNG.Service
             uploadHistory.Deserialize();
         }
 
-        public Uploads Uploads
-        {
-            get { return uploads; }
-        }
-
         /// <summary>
         /// Applies the change files oldest first: the delete marker removes the Id, a known Id is
         /// replaced in place, a new one is added. Uploads.xml is saved and the file deleted.
