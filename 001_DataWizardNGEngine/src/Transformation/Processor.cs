@@ -299,9 +299,16 @@ namespace DataWizardNG.Engine.Transformation
 
             foreach (System.Diagnostics.Process process in processes)
             {
-                if (process.ProcessName.Contains("DataWizardNG.Presentation.WPF"))
+                try
                 {
-                    return true;
+                    if (process.ProcessName.Contains("DataWizardNG.Presentation.WPF"))
+                    {
+                        return true;
+                    }
+                }
+                catch (InvalidOperationException)
+                {
+                    // The process exited after it was listed; its name can no longer be read.
                 }
             }
 
