@@ -15,7 +15,8 @@ using System.Windows.Controls;
 using DataWizardNG.Plugins.Api.Interfaces;
 using DataWizardNG.Data.Configuration;
 using System.Collections;
-using DataWizardNG.Plugins.Target.BelveRel.BelveRelService;
+using DataWizardNG.Plugins.Target.DordeDex.BelveRelService;
+using VeldavanAddressbookService = DataWizardNG.Plugins.Target.DordeDex.VeldavanAddressbookService;
 
 namespace DataWizardNG.Plugins.Target.BelveRel
 {

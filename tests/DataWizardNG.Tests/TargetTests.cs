@@ -23,3 +23,43 @@ namespace DataWizardNG.Tests
         }
     }
 }
+
+namespace DataWizardNG.Tests
+{
+    using System;
+    using DataWizardNG.Plugins.Target.DordeDex.BelveRelService;
+
+    /// <summary>
+    /// The SOAP client both addressbook targets send through, against stubs/AddressbookService
+    /// on the address the test App.config names.
+    /// </summary>
+    public class AddressbookServiceTests
+    {
+        private static readonly System.Net.HttpListener Stub = AddressbookService.Program.Start("http://127.0.0.1:18409/");
+
+        [Fact]
+        public void A_request_goes_out_as_a_soap_envelope_and_the_reply_is_read_back()
+        {
+            var request = new AddressbookRequest { Overwrite = OverwriteType.all };
+            var ada = new ContactType();
+            ada.ContactDetails.Firstname = "Ada";
+            ada.ContactDetails.Email = "ada@example.org";
+            var group = new GroupType();
+            group.GroupDetails.Name = "Year 7";
+            ada.AssociatedGroups.Add(group.GroupDetails);
+            request.Addressbook.AddContact(ada);
+            request.Addressbook.AddContact(new ContactType());
+
+            var response = new Plugins.Target.DordeDex.VeldavanAddressbookService("school", "secret").Addressbook(request);
+
+            Assert.Equal("2 contacts accepted with 1 group links, overwrite all.", response.Response);
+        }
+
+        [Fact]
+        public void A_refused_login_reads_as_an_invalid_user_name_or_password()
+        {
+            var error = Assert.Throws<Exception>(() => new Plugins.Target.DordeDex.VeldavanAddressbookService("school", "").Addressbook(new AddressbookRequest()));
+            Assert.Equal("Username/Password is invalid", error.Message);
+        }
+    }
+}

@@ -167,13 +167,13 @@ namespace DataWizardNG.Plugins.Target.BelveRel.BelveRelService
     {
 
         [MessageBodyMemberAttribute(Namespace = "http://www.veldavan.co.uk/connectors/soap/addressbook/schemas", Order = 0)]
-        public DataWizardNG.Plugins.Target.BelveRel.BelveRelService.AddressbookRequest AddressbookRequest;
+        public DataWizardNG.Plugins.Target.DordeDex.BelveRelService.AddressbookRequest AddressbookRequest;
 
         public AddressbookRequest1()
         {
         }
 
-        public AddressbookRequest1(DataWizardNG.Plugins.Target.BelveRel.BelveRelService.AddressbookRequest AddressbookRequest)
+        public AddressbookRequest1(DataWizardNG.Plugins.Target.DordeDex.BelveRelService.AddressbookRequest AddressbookRequest)
         {
             this.AddressbookRequest = AddressbookRequest;
         }
@@ -233,7 +233,7 @@ namespace DataWizardNG.Plugins.Target.BelveRel.BelveRelService
             return base.Channel.Addressbook(request);
         }
 
-        public DataWizardNG.Plugins.Target.BelveRel.BelveRelService.AddressbookResponse Addressbook(DataWizardNG.Plugins.Target.BelveRel.BelveRelService.AddressbookRequest AddressbookRequest)
+        public DataWizardNG.Plugins.Target.BelveRel.BelveRelService.AddressbookResponse Addressbook(DataWizardNG.Plugins.Target.DordeDex.BelveRelService.AddressbookRequest AddressbookRequest)
         {
             DataWizardNG.Plugins.Target.BelveRel.BelveRelService.AddressbookRequest1 inValue = new DataWizardNG.Plugins.Target.BelveRel.BelveRelService.AddressbookRequest1();
             inValue.AddressbookRequest = AddressbookRequest;

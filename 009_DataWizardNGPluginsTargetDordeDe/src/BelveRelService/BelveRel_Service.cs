@@ -147,13 +147,11 @@ namespace DataWizardNG.Plugins.Target.DordeDex.BelveRelService {
         /// <remarks/>
         [System.ServiceModel.OperationContractAttribute(Action="", ReplyAction="*")]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
-        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(AddressbookStatusRequest))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(AddressbookRequest))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(AddressbookResponse))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(GroupDetailsType))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(GenderType))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(OverwriteType))]
-        [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ScheduleStatusRequest))]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(ContactType))]
         AddressbookResponse1 Addressbook(AddressbookRequest1 request);
     }
