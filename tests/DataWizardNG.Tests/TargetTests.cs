@@ -49,10 +49,11 @@ namespace DataWizardNG.Tests
             ada.AssociatedGroups.Add(group.GroupDetails);
             request.Addressbook.AddContact(ada);
             request.Addressbook.AddContact(new ContactType());
+            request.Addressbook.AddContact(new ContactType());
 
             var response = new Plugins.Target.DordeDex.VeldavanAddressbookService("school", "secret").Addressbook(request);
 
-            Assert.Equal("2 contacts accepted with 1 group links, overwrite all.", response.Response);
+            Assert.Equal("3 contacts accepted with 1 group links, overwrite all.", response.Response);
         }
 
         [Fact]
