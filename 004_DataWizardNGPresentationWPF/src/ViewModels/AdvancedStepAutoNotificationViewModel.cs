@@ -30,43 +30,43 @@ namespace DataWizardNG.Presentation.WPF.ViewModels
                 if (System.TimeZone.CurrentTimeZone.StandardName.Contains("Eastern"))
                 {
                     //(GMT-5:00) Eastern Time(US & Canada)
-                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.EST).First();
+                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.ET).First();
                 }
                 else if (System.TimeZone.CurrentTimeZone.StandardName.Contains("Central"))
                 {
                     //(GMT-6:00) Central Time(US & Canada)
-                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.CST).First();
+                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.CT).First();
                 }
                 else if (System.TimeZone.CurrentTimeZone.StandardName.Contains("Mountain"))
                 {
                     //(GMT-7:00) Mountain Time(US & Canada)
-                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.MST).First();
+                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.MT).First();
                 }
                 else if (System.TimeZone.CurrentTimeZone.StandardName.Contains("Pacific"))
                 {
                     //(GMT-8:00) Pacific Time(US & Canada)
-                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.PST).First();
+                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.PT).First();
                 }
                 else if (System.TimeZone.CurrentTimeZone.StandardName.Contains("Alaska"))
                 {
-                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.AKST).First();
+                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.AK).First();
                     //(GMT-9:00) Alaska
                 }
                 else if (System.TimeZone.CurrentTimeZone.StandardName.Contains("Hawaii"))
                 {
                     //(GMT-10:00) Hawaii
-                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.HST).First();
+                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.HT).First();
                 }
                 else if (System.TimeZone.CurrentTimeZone.StandardName.Contains("Atlantic"))
                 {
                     //(GMT-4:00) Atlantic Time(Canada)
-                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.AST).First();
+                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.AT).First();
 
                 }
                 else if (System.TimeZone.CurrentTimeZone.StandardName.Contains("Arizona"))
                 {
                     //(GMT-7:00) Arizona
-                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.MST_Arizona).First();
+                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.AZ).First();
                 }
                 else if (System.TimeZone.CurrentTimeZone.StandardName.Contains("London"))
                 {
@@ -81,34 +81,34 @@ namespace DataWizardNG.Presentation.WPF.ViewModels
                 else if (System.TimeZone.CurrentTimeZone.StandardName.Contains("Adelaide"))
                 {
                     //(GMT+09:30) Adelaide
-                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.ACST).First();
+                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.ACDT).First();
                 }
                 else if (System.TimeZone.CurrentTimeZone.StandardName.Contains("Darwin"))
                 {
                     //(GMT+09:30) Darwin
-                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.ACST_Darwin).First();
+                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.ACST).First();
                 }
                 else if (System.TimeZone.CurrentTimeZone.StandardName.Contains("Brisbane"))
                 {
-                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.AEST_Brisbane).First();
+                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.AEST).First();
                     //(GMT+10:00) Brisbane
                 }
                 else if (System.TimeZone.CurrentTimeZone.StandardName.Contains("Sydney"))
                 {
                     //(GMT+10:00) Canberra, Melbourne, Sydney
-                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.AEST_Sydney).First();
+                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.AEDT).First();
                 }
                 else if (System.TimeZone.CurrentTimeZone.StandardName.Contains("Hobart"))
                 {
                     // Hobart maps to the same value as Sydney, because both list entries carry
-                    // AEST_Sydney.
-                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.AEST_Sydney).First();
+                    // AEDT.
+                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.AEDT).First();
                     //(GMT+10:00) Canberra, Melbourne, Sydney
                 }
                 else
                 {
                     // Any zone name that matches no keyword falls back to Eastern time.
-                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.EST).First();
+                    TimeZone = AvailableTimeZones.Where(x => x.GetValue() == ConnectTimeZoneEnum.ET).First();
                     //(GMT-5:00) Eastern Time(US & Canada)
                 }
 
@@ -116,7 +116,7 @@ namespace DataWizardNG.Presentation.WPF.ViewModels
             else
             {
                 // First() throws InvalidOperationException if the stored ID has no entry in the
-                // list. Because two entries share AEST_Sydney, that value returns whichever of the
+                // list. Because two entries share AEDT, that value returns whichever of the
                 // two comes first after sorting.
                 TimeZone = AvailableTimeZones.Where(x => x.GetValue() == upload.AutoNotification.TimeZoneID).First();
             }
@@ -272,28 +272,28 @@ namespace DataWizardNG.Presentation.WPF.ViewModels
         /// <summary>
         /// Each option's third argument is passed to OptionViewModel and may affect the Sort()
         /// below. Every option is marked selected if it matches the stored ID, and both Hobart and
-        /// Sydney match AEST_Sydney. The handler is attached after IsSelected is set, so this
+        /// Sydney match AEDT. The handler is attached after IsSelected is set, so this
         /// preselection does not trigger it.
         /// </summary>
         private void CreateAvailableTimeZones()
         {
 
             List<OptionViewModel<ConnectTimeZoneEnum>> options = new List<OptionViewModel<ConnectTimeZoneEnum>>();
-            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT-10:00) Hawaii", ConnectTimeZoneEnum.HST,1));
-            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT-09:00) Alaska", ConnectTimeZoneEnum.AKST,2));
-            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT-08:00) Pacific Time (US & Canada)", ConnectTimeZoneEnum.PST,3));
-            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT-07:00) Mountain Time (US & Canada)", ConnectTimeZoneEnum.MST,4));
-            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT-07:00) Arizona", ConnectTimeZoneEnum.MST_Arizona,5));
-            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT-06:00) Central Time (US & Canada)", ConnectTimeZoneEnum.CST,6));
-            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT-05:00) Eastern Time (US & Canada)", ConnectTimeZoneEnum.EST,7));
-            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT-04:00) Atlantic Time (Canada)", ConnectTimeZoneEnum.AST,8));
+            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT-10:00) Hawaii", ConnectTimeZoneEnum.HT,1));
+            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT-09:00) Alaska", ConnectTimeZoneEnum.AK,2));
+            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT-08:00) Pacific Time (US & Canada)", ConnectTimeZoneEnum.PT,3));
+            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT-07:00) Mountain Time (US & Canada)", ConnectTimeZoneEnum.MT,4));
+            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT-07:00) Arizona", ConnectTimeZoneEnum.AZ,5));
+            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT-06:00) Central Time (US & Canada)", ConnectTimeZoneEnum.CT,6));
+            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT-05:00) Eastern Time (US & Canada)", ConnectTimeZoneEnum.ET,7));
+            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT-04:00) Atlantic Time (Canada)", ConnectTimeZoneEnum.AT,8));
             options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT) Dublin, Edinburgh, Lisbon, London", ConnectTimeZoneEnum.GMT,9));
             options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT+08:00) Perth", ConnectTimeZoneEnum.AWST,10));
-            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT+09:30) Adelaide", ConnectTimeZoneEnum.ACST,11));
-            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT+09:30) Darwin", ConnectTimeZoneEnum.ACST_Darwin,12));
-            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT+10:00) Brisbane", ConnectTimeZoneEnum.AEST_Brisbane,13));
-            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT+10:00) Canberra, Melbourne, Sydney", ConnectTimeZoneEnum.AEST_Sydney,14));
-            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT+10:00) Hobart", ConnectTimeZoneEnum.AEST_Sydney,15));
+            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT+09:30) Adelaide", ConnectTimeZoneEnum.ACDT,11));
+            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT+09:30) Darwin", ConnectTimeZoneEnum.ACST,12));
+            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT+10:00) Brisbane", ConnectTimeZoneEnum.AEST,13));
+            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT+10:00) Canberra, Melbourne, Sydney", ConnectTimeZoneEnum.AEDT,14));
+            options.Add(new OptionViewModel<ConnectTimeZoneEnum>("(GMT+10:00) Hobart", ConnectTimeZoneEnum.AEDT,15));
 
 
 
