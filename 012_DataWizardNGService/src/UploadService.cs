@@ -67,7 +67,8 @@ namespace DataWizardNG.Service
         }
 
         /// <summary>
-        /// Runs each enabled upload that has UploadNow set or whose NextRunTime has come, then
+        /// Runs each enabled upload that has UploadNow set or whose NextRunTime has come, sets its
+        /// LastRunResult from the history item the run recorded ("Success" or the error text), then
         /// clears UploadNow, moves a passed NextRunTime to the next scheduled run and saves.
         /// </summary>
         public void RunDueUploads()
@@ -81,7 +82,12 @@ namespace DataWizardNG.Service
                 {
                     var upload = new Upload();
                     upload.Deserialize(item.Id);
+                    var recorded = uploadHistory.UploadHistoryItems.Count;
                     new Processor(uploads, upload, uploadHistory, false).Process();
+
+                    var run = uploadHistory.UploadHistoryItems.Skip(recorded).LastOrDefault(x => x.UploadId == item.Id);
+                    if (run != null)
+                        item.LastRunResult = run.Result == "Success" ? run.Result : run.ErrorMessage;
 
                     if (item.NextRunTime <= DateTime.Now)
                         item.NextRunTime = new DateManager(upload, DateTime.Now).GetNextRunTime();

@@ -88,6 +88,7 @@ namespace DataWizardNG.Tests
                 saved.Deserialize();
                 var item = saved.UploadItems.Single(x => x.Id == upload.Id);
                 Assert.False(item.UploadNow);
+                Assert.Equal(run.Result == "Success" ? "Success" : run.ErrorMessage, item.LastRunResult);
                 Assert.Equal(DayOfWeek.Monday, item.NextRunTime.DayOfWeek);
                 Assert.True(item.NextRunTime > DateTime.Now);
                 Assert.True(saved.UploadItems.Single(x => x.Name == "Disabled").UploadNow);
