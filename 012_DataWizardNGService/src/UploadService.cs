@@ -82,12 +82,11 @@ namespace DataWizardNG.Service
                 {
                     var upload = new Upload();
                     upload.Deserialize(item.Id);
-                    var recorded = uploadHistory.UploadHistoryItems.Count;
                     new Processor(uploads, upload, uploadHistory, false).Process();
 
-                    var run = uploadHistory.UploadHistoryItems.Skip(recorded).LastOrDefault(x => x.UploadId == item.Id);
-                    if (run != null)
-                        item.LastRunResult = run.Result == "Success" ? run.Result : run.ErrorMessage;
+                    // Each run that Process finishes adds one history item, last in the list.
+                    var run = uploadHistory.UploadHistoryItems.Last(x => x.UploadId == item.Id);
+                    item.LastRunResult = run.Result == "Success" ? run.Result : run.ErrorMessage;
 
                     if (item.NextRunTime <= DateTime.Now)
                         item.NextRunTime = new DateManager(upload, DateTime.Now).GetNextRunTime();
