@@ -49,6 +49,20 @@ namespace DataWizardNG.Tests
         }
 
         [Fact]
+        public void A_save_into_a_missing_folder_fails_instead_of_retrying()
+        {
+            Exception failure = null;
+            var save = new System.Threading.Thread(() => failure = Record.Exception(() => new Uploads().Serialize(Path.Combine("NoSuchFolder", "Uploads.xml"))));
+            save.Start();
+            bool finished = save.Join(TimeSpan.FromSeconds(10));
+            if (!finished)
+                save.Abort();
+
+            Assert.True(finished);
+            Assert.IsType<DirectoryNotFoundException>(failure);
+        }
+
+        [Fact]
         public void A_missing_uploads_file_gives_an_empty_list()
         {
             var uploads = new Uploads();

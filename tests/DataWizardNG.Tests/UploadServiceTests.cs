@@ -4,6 +4,7 @@ using System.Linq;
 using DataWizardNG.Data.Configuration;
 using DataWizardNG.Engine;
 using DataWizardNG.Engine.Serialization;
+using DataWizardNG.Engine.Transformation;
 using DataWizardNG.Service;
 using Xunit;
 
@@ -92,6 +93,26 @@ namespace DataWizardNG.Tests
                 Assert.Equal(DayOfWeek.Monday, item.NextRunTime.DayOfWeek);
                 Assert.True(item.NextRunTime > DateTime.Now);
                 Assert.True(saved.UploadItems.Single(x => x.Name == "Disabled").UploadNow);
+            }
+        }
+
+        [Fact]
+        public void A_run_after_a_failed_run_counts_a_retry()
+        {
+            using (DataFolder.Keep("UploadHistory.xml"))
+            {
+                var upload = new Upload { Name = "Broken", ProductType = "Connect 5", UploadType = "Contacts" };
+                upload.DataSourceProperties["Name"] = "No such source";
+                var uploads = new Uploads();
+                var item = upload.ToUploadItem();
+                uploads.UploadItems.AddToList(item);
+                var history = new UploadHistory();
+
+                new Processor(uploads, upload, history, false).Process();
+                Assert.Equal("Failed", item.Status);
+                Assert.Equal(0, item.RetryCount);
+                new Processor(uploads, upload, history, false).Process();
+                Assert.Equal(1, item.RetryCount);
             }
         }
     }

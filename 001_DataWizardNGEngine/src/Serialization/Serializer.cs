@@ -75,7 +75,7 @@ using System.Xml;
                         xDoc.AppendChild(uploadItems);
                         SaveXml(xDoc, fileName);
                     }
-                    catch
+                    catch (Exception ex) when (ex.Message.Contains("another process"))
                     {
                         isComplete = false;
                         continue;
@@ -182,7 +182,7 @@ using System.Xml;
 
                         SaveXml(xDoc, "UploadHistory.xml");
                     }
-                    catch
+                    catch (Exception ex) when (ex.Message.Contains("another process"))
                     {
                         isComplete = false;
                         continue;
@@ -229,7 +229,7 @@ using System.Xml;
                             item.Result = uploadHistoryItem.Attributes["Result"].Value;
                             item.StackTrace = uploadHistoryItem.Attributes["StackTrace"].Value;
                             item.CompletedUploadId = uploadHistoryItem.Attributes["CompletedUploadId"] == null ? string.Empty : uploadHistoryItem.Attributes["CompletedUploadId"].Value;
-                            item.UploadId = uploadHistoryItem.Attributes["CompletedUploadId"] == null ? Guid.Empty : new Guid(uploadHistoryItem.Attributes["UploadId"].Value);
+                            item.UploadId = uploadHistoryItem.Attributes["UploadId"] == null ? Guid.Empty : new Guid(uploadHistoryItem.Attributes["UploadId"].Value);
                             item.ProductType = uploadHistoryItem.Attributes["ProductType"] == null ? string.Empty : uploadHistoryItem.Attributes["ProductType"].Value;
                             item.UploadType = uploadHistoryItem.Attributes["UploadType"] == null ? string.Empty : uploadHistoryItem.Attributes["UploadType"].Value;
                             itemList.Add(item);
@@ -451,7 +451,7 @@ using System.Xml;
                         uploadNode.AppendChild(scheduleNode);
                         SaveXml(xDoc, upload.Id.ToString() + ".xml");
                     }
-                    catch
+                    catch (Exception ex) when (ex.Message.Contains("another process"))
                     {
                         isComplete = false;
                         continue;

@@ -69,10 +69,6 @@ namespace DataWizardNG.Engine.Transformation
                 throw new ArgumentNullException("uploads", "The uploads argument cannot be null.");
             }
 
-            // This runs before the item lookup below; UpdateStatus does nothing if the item is not
-            // yet present.
-            UpdateStatus(uploads, upload, "Processing...");
-
             UploadItem uploadItem = uploads.UploadItems.FirstOrDefault(x => x.Id == upload.Id);
             // Waits, reloading the uploads file every second, until this upload appears. It loops
             // forever if the upload never appears.
@@ -89,6 +85,8 @@ namespace DataWizardNG.Engine.Transformation
                 // read before any later status change.
                 uploadItem.RetryCount++;
             }
+
+            UpdateStatus(uploads, upload, "Processing...");
 
             ITargetPlugin targetPlugin = null;
 
@@ -124,14 +122,14 @@ namespace DataWizardNG.Engine.Transformation
             }
             catch(NullReferenceException nrEx)
             {
-                UpdateStatus(uploads, upload, "Ready");
+                UpdateStatus(uploads, upload, "Failed");
                 CreateUploadHistoryItem("Failed", string.Format("Error 90100 - The selected data file was not available for processing '{0}'. Please select another file.",upload.Name), nrEx.StackTrace, upload.Id);
                 DataWizardNG.Plugin.Api.Interfaces.Logger.Error(string.Format("Error 90100 - The selected data file was not available for processing '{0}'. Please select another file.", upload.Name), nrEx);
                 return;
             }
             catch (Exception ex)
             {
-                UpdateStatus(uploads, upload, "Ready");
+                UpdateStatus(uploads, upload, "Failed");
                 CreateUploadHistoryItem("Failed", ex.Message, ex.StackTrace, upload.Id);
                 DataWizardNG.Plugin.Api.Interfaces.Logger.Error(string.Format("An error occurred processing '{0}'.", upload.Name), ex);
                 return;
@@ -149,7 +147,7 @@ namespace DataWizardNG.Engine.Transformation
                 }
                 catch (Exception ex)
                 {
-                    UpdateStatus(uploads, upload, "Ready");
+                    UpdateStatus(uploads, upload, "Failed");
                     CreateUploadHistoryItem("Failed", ex.Message, ex.StackTrace, upload.Id);
                     DataWizardNG.Plugin.Api.Interfaces.Logger.Error(string.Format("An error occurred processing '{0}'.", upload.Name), ex);
                     return;
