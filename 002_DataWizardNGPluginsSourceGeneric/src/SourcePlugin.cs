@@ -84,27 +84,26 @@ namespace DataWizardNG.Plugins.Source.Generic.TextFile
         #region private methods
 
         /// <summary>
-        /// Rows are cached per file path and delimiter; OtherDelimiterValue is not part of that
-        /// key.
+        /// Rows are cached per file path and delimiter character, so OtherDelimiterValue is part
+        /// of that key.
         /// </summary>
         private IList<IList<string>> OpenFileAndRetrieveData(IUpload upload)
         {
             //First check to see whether any data source properties have changed
             if (data != null && filepath == upload.DataSourceProperties["FilePath"]
-                && delimiter == upload.DataSourceProperties["Delimiter"])
+                && delimiter == GetDelimiter(upload))
             {
                 upload.DataSourcePropertiesChanged = false;
                 return data;
             }
 
-            // Rows are re-read only when the cache is empty; if path or delimiter changed while
-            // data is still set, the old rows are returned until ClearCachedData.
-            if (data == null && upload.DataSourceProperties.Keys.Contains("FilePath")
+            // Rows are re-read when the cache is empty or the path or delimiter changed.
+            if (upload.DataSourceProperties.Keys.Contains("FilePath")
                 && !string.IsNullOrEmpty(upload.DataSourceProperties["FilePath"]))
             {
-                data = new List<IList<string>>();
+                List<IList<string>> rows = new List<IList<string>>();
 
-                // The empty list assigned above stays cached even when the file is missing.
+                // A missing file caches nothing, so a later call reads it once it is there.
                 if (!File.Exists(upload.DataSourceProperties["FilePath"]))
                 {
                     return null;
@@ -127,14 +126,15 @@ namespace DataWizardNG.Plugins.Source.Generic.TextFile
                             rData.Add(csv[i].ToString());
                         }
 
-                        data.Add(rData);
+                        rows.Add(rData);
                     }
                 }
 
-                // The cache key is stored only after a complete read, so a failed read leaves the
-                // previous key in place.
+                // The rows and the cache key are stored only after a complete read, so a failed
+                // read caches nothing.
+                data = rows;
                 filepath = upload.DataSourceProperties["FilePath"];
-                delimiter = upload.DataSourceProperties["Delimiter"];
+                delimiter = GetDelimiter(upload);
                 backup = Boolean.Parse(upload.DataSourceProperties["BackupFile"]);
                 delete = Boolean.Parse(upload.DataSourceProperties["DeleteFile"]);
 
