@@ -52,8 +52,8 @@ namespace DataWizardNG.Presentation.WPF
 
             try
             {
-                // A failure while building the view model is swallowed, which leaves the window
-                // without a data context.
+                // A failure while building the view model is shown, and the window opens without a
+                // data context.
                 mainWindowViewModel = new MainWindowViewModel();
 
                 // The view model receives the window before it becomes the data context.
@@ -61,8 +61,9 @@ namespace DataWizardNG.Presentation.WPF
 
                 this.DataContext = mainWindowViewModel;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, "Data Uploader", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
     }

@@ -146,14 +146,14 @@ namespace DataWizardNG.Presentation.WPF.ViewModels
 
                 if (columnName == "TemplateName")
                 {
-                    if (string.IsNullOrEmpty(TemplateName) && processingErrors)
+                    if (string.IsNullOrWhiteSpace(TemplateName) && processingErrors)
                     {
                         result = "Required.";
                     }
                 }
                 if (columnName == "TimeToSend")
                 {
-                    if (string.IsNullOrEmpty(TimeToSend) && processingErrors)
+                    if (string.IsNullOrWhiteSpace(TimeToSend) && processingErrors)
                     {
                         result = "Required.";
                     }

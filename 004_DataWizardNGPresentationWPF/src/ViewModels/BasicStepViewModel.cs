@@ -296,9 +296,9 @@ namespace DataWizardNG.Presentation.WPF.ViewModels
             }
 
             types.Sort();
-            // After sorting, the items at index 2 and 3 swap places. This throws if there are
-            // fewer than four target plugins.
-            types.Reverse(2, 2);
+            // After sorting, the items at index 2 and 3 swap places when there are four or more.
+            if (types.Count >= 4)
+                types.Reverse(2, 2);
 
             this.availableProductTypes =
                 new ReadOnlyCollection<OptionViewModel<string>>(types);
@@ -339,8 +339,8 @@ namespace DataWizardNG.Presentation.WPF.ViewModels
                 if (this.Upload.DataSourceProperties["Name"] == string.Empty)
                     this.OnPropertyChanged("DataSourceLabelVisible");
 
-                // DisplayName is stored, not GetValue. The constructor lookup relies on this, but
-                // the IsSelected check in CreateAvailableDataSources compares against GetValue.
+                // DisplayName is stored, not GetValue. The constructor lookup and the IsSelected
+                // check in CreateAvailableDataSources rely on this.
                 this.Upload.DataSourceProperties["Name"] = this.dataSource.DisplayName;
 
                 // raise DataSourceChanged
@@ -381,7 +381,7 @@ namespace DataWizardNG.Presentation.WPF.ViewModels
 
             foreach (var type in types)
             {
-                if (type.GetValue() == this.Upload.DataSourceProperties["Name"])
+                if (type.DisplayName == this.Upload.DataSourceProperties["Name"])
                     type.IsSelected = true;
             }
 

@@ -78,7 +78,7 @@ namespace DataWizardNG.Presentation.WPF.ViewModels
         {
             // The two checks sit in separate try blocks, so a failed service-change file does not
             // skip the history check. Exceptions are swallowed, and the file is then left in
-            // place.
+            // place; the watcher is turned back on.
             try
             {
                 if (e.Name.Contains("UploadChangedByService"))
@@ -112,6 +112,7 @@ namespace DataWizardNG.Presentation.WPF.ViewModels
             }
             catch (Exception)
             {
+                fileSystemWatcher.EnableRaisingEvents = true;
             }
 
             try
@@ -520,7 +521,8 @@ namespace DataWizardNG.Presentation.WPF.ViewModels
         private void UploadWizardViewModelRequestClose(object sender, EventArgs e)
         {
             // The wizard edited the shared list, so the list is refreshed after the wizard closes.
-            uploadWizard.Close();
+            // The window closed is the one whose view model asked, as several may be open.
+            Application.Current.Windows.OfType<UploadWizard>().First(x => x.DataContext == sender).Close();
             OnPropertyChanged("Uploads");
         }
 
