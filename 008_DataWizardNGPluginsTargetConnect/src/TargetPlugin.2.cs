@@ -140,6 +140,8 @@ namespace DataWizardNG.Plugins.Target.ConnectNG
 
         public string Transfer(IUpload upload, IList<IList<string>> data)
         {
+            const int maxAttempts = 3;
+            int attempts = 0;
             bool retry = true;
             var responseFromServer = String.Empty;
 
@@ -157,12 +159,21 @@ namespace DataWizardNG.Plugins.Target.ConnectNG
                 }
                 catch (Exception ex)
                 {
-                    // Any exception whose message contains "500" sends the loop round again; each
-                    // pass rebuilds the connection, the form fields and the backup file from
-                    // scratch, so a retried upload overwrites the earlier backup.
-                    if (ex.Message.Contains("500"))
+                    // A status 500 reply sends the loop round again after a pause, up to three
+                    // attempts in all; each pass rebuilds the connection, the form fields and the
+                    // backup file from scratch, so a retried upload overwrites the earlier backup.
+                    // The reply and the backup file are closed first.
+                    var reply = ex is WebException ? ((WebException)ex).Response as HttpWebResponse : null;
+                    var serverError = reply != null && reply.StatusCode == HttpStatusCode.InternalServerError;
+                    if (reply != null)
+                        reply.Close();
+                    if (file != null)
+                        file.Close();
+
+                    if (serverError && ++attempts < maxAttempts)
                     {
                         retry = true;
+                        System.Threading.Thread.Sleep(5000);
                     }
                     else
                     {
@@ -253,9 +264,8 @@ namespace DataWizardNG.Plugins.Target.ConnectNG
 
                 var notificationTime = getNotificationDateTime(upload.AutoNotification.TimeToSend,upload.AutoNotification.TimeZoneID);
                 nvc.Add("fNTITime", notificationTime);
-                // TimeZoneID.Value throws when no zone is set, although getNotificationDateTime
-                // above accepts a missing zone.
-                nvc.Add("fNTITimeZone", translateTimezone(upload.AutoNotification.TimeZoneID.Value.ToString()));            
+                // With no zone set, the zone field is sent empty.
+                nvc.Add("fNTITimeZone", translateTimezone(upload.AutoNotification.TimeZoneID.ToString()));            
             }
 
             //Start it up...
@@ -550,7 +560,7 @@ namespace DataWizardNG.Plugins.Target.ConnectNG
 
         /// <summary>
         /// Every value is wrapped in double quotes and joined with commas; quotes inside a value
-        /// are not escaped.
+        /// are doubled.
         /// </summary>
         private string ConvertToCsv(IList<string> list)
         {
@@ -558,7 +568,7 @@ namespace DataWizardNG.Plugins.Target.ConnectNG
 
             foreach (string s in list)
             {
-                finalString += (("\"" + s + "\","));
+                finalString += (("\"" + s.Replace("\"", "\"\"") + "\","));
             }
             // Trims the trailing comma. An empty row leaves an empty string here and Substring
             // throws.

@@ -100,11 +100,14 @@ namespace DataWizardNG.Plugins.Target.ConnectNG
 
         /// <summary>
         /// Retries the whole Open, Write and Close sequence from scratch, so each attempt builds a
-        /// new request and recreates the backup file. The loop has no attempt count; it ends only
-        /// when Close returns or when a failure is not the retried kind.
+        /// new request and recreates the backup file. A status 500 reply is tried again after a
+        /// pause, up to three attempts in all; the loop ends when Close returns or on any other
+        /// failure.
         /// </summary>
         public string Transfer(IUpload upload, IList<IList<string>> data)
         {
+            const int maxAttempts = 3;
+            int attempts = 0;
             var finished = false;
             string response = string.Empty;
             while (!finished)
@@ -119,12 +122,20 @@ namespace DataWizardNG.Plugins.Target.ConnectNG
                 }
                 catch (Exception ex)
                 {
-                    // For an HTTP error status GetResponse throws a WebException whose message
-                    // includes the numeric code, so a status 500 reply, or any other failure whose
-                    // message contains "500", triggers another attempt.
-                    if (ex.Message.Contains("500"))
+                    // For an HTTP error status GetResponse throws a WebException that holds the
+                    // reply; its status is read and the reply closed. The backup file is closed too,
+                    // so a failure before Close leaves it unlocked.
+                    var reply = ex is WebException ? ((WebException)ex).Response as HttpWebResponse : null;
+                    var serverError = reply != null && reply.StatusCode == HttpStatusCode.InternalServerError;
+                    if (reply != null)
+                        reply.Close();
+                    if (file != null)
+                        file.Close();
+
+                    if (serverError && ++attempts < maxAttempts)
                     {
                         finished = false;
+                        System.Threading.Thread.Sleep(5000);
                     }
                     else
                     {
@@ -231,12 +242,11 @@ namespace DataWizardNG.Plugins.Target.ConnectNG
                 nvc.Add("fNTIPass", upload.Password);
                 nvc.Add("fMessageTitle", upload.AutoNotification.TemplateName);
                 nvc.Add("fContactType", upload.AutoNotification.ContactType.ToString());
-                // Computed before the time zone field below, which reads TimeZoneID.Value and so
-                // throws InvalidOperationException when no zone is chosen, even though
-                // getNotificationDateTime itself accepts null.
+                // With no zone chosen, the time is taken in local time and the zone field is
+                // sent empty.
                 var notificationDateTime = getNotificationDateTime(upload.AutoNotification.TimeToSend, upload.AutoNotification.TimeZoneID);
                 nvc.Add("fNTITime", notificationDateTime);
-                nvc.Add("fNTITimeZone", translateTimezone(upload.AutoNotification.TimeZoneID.Value.ToString()));
+                nvc.Add("fNTITimeZone", translateTimezone(upload.AutoNotification.TimeZoneID.ToString()));
             }
             
             StartRequest(upload);
@@ -564,16 +574,16 @@ namespace DataWizardNG.Plugins.Target.ConnectNG
         }
 
         /// <summary>
-        /// Wraps every value in double quotes and separates them with commas, then drops the
-        /// trailing comma: the values A and B give "A","B". An empty row leaves an empty string,
-        /// and Substring(0, -1) then throws ArgumentOutOfRangeException.
+        /// Wraps every value in double quotes, doubling any quote inside it, and separates them with
+        /// commas, then drops the trailing comma: the values A and B give "A","B". An empty row
+        /// leaves an empty string, and Substring(0, -1) then throws ArgumentOutOfRangeException.
         /// </summary>
         private string ConvertToCsv(IList<string> list)
         {
             string temp = string.Empty;
             foreach (string value in list)
             {
-                temp += "\"" + value + "\"" + ",";
+                temp += "\"" + value.Replace("\"", "\"\"") + "\"" + ",";
             }
             temp = temp.Substring(0, temp.Length - 1);
             return temp;
