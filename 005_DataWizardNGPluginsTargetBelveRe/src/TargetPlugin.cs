@@ -203,9 +203,8 @@ namespace DataWizardNG.Plugins.Target.BelveRel
             // we should already have in the IList
             for (int i = 0; i < data[0].Count(); i++)
             {
-                // Dictionary.Add throws if two columns carry the same header, so each header name
-                // may appear at most once in the first row.
-                header_lookup.Add(data[0][i],i);
+                // When two columns carry the same header, the later one is read.
+                header_lookup[data[0][i]] = i;
             }
             
 

@@ -145,9 +145,8 @@ namespace DataWizardNG.Plugins.Target.DordeDex
             Dictionary<String, int> headerLookup = new Dictionary<String, int>();
             for (int i = 0; i < data[0].Count; i++ )
             {
-                // Dictionary.Add throws ArgumentException if two columns carry the same header
-                // text.
-                headerLookup.Add(data[0][i], i);
+                // When two columns carry the same header text, the later one is read.
+                headerLookup[data[0][i]] = i;
             }
 
             bool firstrow = true;
@@ -184,7 +183,8 @@ namespace DataWizardNG.Plugins.Target.DordeDex
                             // Only digits are kept. Ten digits that do not start with 1 are
                             // treated as a North American number and get "+1", so "(555) 123-4567"
                             // becomes "+15551234567". Any other digit string only gets "+", so
-                            // "1-555-123-4567" also becomes "+15551234567".
+                            // "1-555-123-4567" also becomes "+15551234567". An empty cell stays
+                            // empty.
                             Regex rgx = new Regex("[^\\d]");
                             phonenumber = rgx.Replace(row[headerLookup["PHONE NUMBER"]], "");
                         }
@@ -196,7 +196,7 @@ namespace DataWizardNG.Plugins.Target.DordeDex
                         {
                             phonenumber = "+1" + phonenumber;
                         }
-                        else
+                        else if (phonenumber.Length > 0)
                         {
                             phonenumber = "+" + phonenumber;
                         }

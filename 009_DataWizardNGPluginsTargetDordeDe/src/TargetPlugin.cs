@@ -137,10 +137,10 @@ namespace DataWizardNG.Plugins.Target.DordeDex {
         {
 			// Generate the header mapping table
 			Dictionary<string, int> headerMap = new Dictionary<string, int>();
-			// Row 0 must be the header row. Dictionary.Add throws if two columns share a header,
-			// and every data row must be at least as long as the highest mapped index.
+			// Row 0 must be the header row. When two columns share a header the later one is
+			// read, and every data row must be at least as long as the highest mapped index.
 			for( int i = 0; i < data[0].Count; i++ ){
-				headerMap.Add(data[0][i], i);
+				headerMap[data[0][i]] = i;
 			}
 			
 			//Skip the top/header row
@@ -178,10 +178,10 @@ namespace DataWizardNG.Plugins.Target.DordeDex {
 						}
                         // Ten digits without a leading 1 get +1, so 5551234567 becomes
                         // +15551234567. Anything else only gets +, so 15551234567 becomes
-                        // +15551234567. An empty cell fails the length test and becomes "+".
+                        // +15551234567. An empty cell stays empty.
                         if (Phonenum.Length == 10 && Convert.ToInt32(Phonenum.Substring(0,1)) != 1)
                             Phonenum = "+1" + Phonenum;
-                        else
+                        else if (Phonenum.Length > 0)
                             Phonenum = "+" + Phonenum;
 						contact.ContactDetails.Phonenumber = Phonenum;
 					}

@@ -48,7 +48,7 @@ namespace DataWizardNG.Plugins.Target.DordeDex
             request.Method = "POST";
             request.KeepAlive = false;
 
-            request.ContentLength = strPost.Length;
+            request.ContentLength = System.Text.Encoding.UTF8.GetByteCount(strPost);
             request.ContentType = "text/xml;charset=UTF-8";
             try
             {
@@ -61,7 +61,7 @@ namespace DataWizardNG.Plugins.Target.DordeDex
             }
             catch (Exception e)
             {
-                return e.Message;
+                throw new Exception(e.Message, e);
             }
 
 
@@ -157,7 +157,7 @@ namespace DataWizardNG.Plugins.Target.DordeDex
                 memoryStream = null;
 
 
-                cleanedString = System.Text.Encoding.ASCII.GetString(xmlBytes);
+                cleanedString = System.Text.Encoding.UTF8.GetString(xmlBytes);
                 // This drops the first line, the XML declaration that XmlSerializer writes,
                 // because that declaration cannot appear inside the envelope body.
                 cleanedString = cleanedString.Substring(cleanedString.IndexOf("\n") + 1);
@@ -191,9 +191,8 @@ namespace DataWizardNG.Plugins.Target.DordeDex
             returnDoc.XmlResolver = null;
             returnDoc.LoadXml(XMLString);
 
-            // Whitespace is not preserved, so Item(1) is the Body only when exactly one node, the
-            // Header, comes before it.
-            string xmlString = returnDoc.DocumentElement.ChildNodes.Item(1).InnerXml;
+            // The Body element is found by name, with or without a Header before it.
+            string xmlString = returnDoc.DocumentElement["Body", "http://schemas.xmlsoap.org/soap/envelope/"].InnerXml;
 
             // Removing the response prefixes leaves unqualified names, which the response class
             // can read.
@@ -203,7 +202,8 @@ namespace DataWizardNG.Plugins.Target.DordeDex
             System.Xml.Serialization.XmlSerializer x = new System.Xml.Serialization.XmlSerializer(obj.GetType().UnderlyingSystemType);
 
             MemoryStream memoryStream = new MemoryStream();
-            memoryStream.Write(System.Text.Encoding.ASCII.GetBytes(xmlString), 0, xmlString.Length);
+            byte[] body = System.Text.Encoding.UTF8.GetBytes(xmlString);
+            memoryStream.Write(body, 0, body.Length);
             memoryStream.Position = 0;
 
             return x.Deserialize(memoryStream);

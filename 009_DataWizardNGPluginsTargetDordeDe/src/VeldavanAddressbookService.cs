@@ -88,8 +88,9 @@ namespace DataWizardNG.Plugins.Target.DordeDex
             webRequest.ReadWriteTimeout = -1;
             webRequest.Method = "POST";
             webRequest.KeepAlive = false;
-            // ContentLength has to be set before GetRequestStream opens the body.
-            webRequest.ContentLength = strPost.Length;
+            // ContentLength has to be set before GetRequestStream opens the body; it counts the
+            // UTF-8 bytes the writer below sends.
+            webRequest.ContentLength = System.Text.Encoding.UTF8.GetByteCount(strPost);
             webRequest.ContentType = "text/xml;charset=UTF-8";
 
             //Writing the postString to the webRequest
@@ -104,7 +105,7 @@ namespace DataWizardNG.Plugins.Target.DordeDex
             }
             catch (Exception ex)
             {
-                return ex.Message;
+                throw new Exception(ex.Message, ex);
             }
 
             try
@@ -222,7 +223,7 @@ namespace DataWizardNG.Plugins.Target.DordeDex
                 memStream.Read(strRnB, 0, (int)memStream.Length);
                 memStream = null;
                 //Convert the memory string to string before making use of it
-                string strReturn = System.Text.Encoding.ASCII.GetString(strRnB);
+                string strReturn = System.Text.Encoding.UTF8.GetString(strRnB);
                 // Drops everything up to the first newline, which removes the XML declaration line
                 // that would be invalid inside the Body.
                 strReturn = strReturn.Substring(strReturn.IndexOf("\n") + 1);
@@ -266,16 +267,17 @@ namespace DataWizardNG.Plugins.Target.DordeDex
             // A null resolver again keeps external references in the reply from being fetched.
             xmlDoc.XmlResolver = null;
             xmlDoc.LoadXml(XMLString);
-            //xmlDoc.DocumentElement is the envelope and childnodes.[1].innerxml is the body content which is mapped to the class
-            string strbody = xmlDoc.DocumentElement.ChildNodes.Item(1).InnerXml;
+            //xmlDoc.DocumentElement is the envelope and its Body element's innerxml is the body content which is mapped to the class
+            string strbody = xmlDoc.DocumentElement["Body", "http://schemas.xmlsoap.org/soap/envelope/"].InnerXml;
             // With the reply prefixes removed, the element names are plain and match what the
             // serializer expects for the response class.
             strbody = strbody.Replace("veldavanAddressbook:", "");
             strbody = strbody.Replace("veldavanAddressbookHttps:", "");
             XmlSerializer ser = new XmlSerializer(obj.GetType().UnderlyingSystemType);
             MemoryStream memStream = new MemoryStream();
-            // ASCII gives one byte per character, so strbody.Length covers the whole body.
-            memStream.Write(System.Text.Encoding.ASCII.GetBytes(strbody), 0, strbody.Length);
+            // The body goes to the serializer as UTF-8, the encoding it reads by default.
+            byte[] body = System.Text.Encoding.UTF8.GetBytes(strbody);
+            memStream.Write(body, 0, body.Length);
             memStream.Position = 0;
             // Returns an untyped object that Addressbook casts to the response class.
             return ser.Deserialize(memStream);

@@ -3,9 +3,9 @@
  * post to, which can't be had here. It listens on the address given as its argument (default
  * http://127.0.0.1:8409/) and takes the envelope VeldavanAddressbookService posts to
  * /connectors/soap/addressbook. A request with a user name and password is answered with the
- * number of contacts and groups it carried and its overwrite mode; one without is answered with
- * the authentication fault the client knows, and one without an AddressbookRequest with a fault
- * naming what is missing.
+ * number of contacts and groups it carried, the first contact's first name and its overwrite
+ * mode; one without is answered with the authentication fault the client knows, and one without
+ * an AddressbookRequest with a fault naming what is missing.
  */
 using System;
 using System.IO;
@@ -77,9 +77,10 @@ namespace AddressbookService
             var contacts = request.SelectNodes("//*[local-name()='Addressbook']/*[local-name()='Contact']").Count;
             var groups = request.SelectNodes("//*[local-name()='Contact']/*[local-name()='AssociatedGroups']/*").Count;
             var overwrite = Text(request, "Overwrite");
+            var first = Text(request, "Firstname");
             status = 200;
             return Envelope("<veldavanAddressbook:AddressbookResponse xmlns:veldavanAddressbook=\"http://www.veldavan.co.uk/connectors/soap/addressbook/schemas\"><veldavanAddressbook:Response>" +
-                string.Format("{0} contacts accepted with {1} group links, overwrite {2}.", contacts, groups, overwrite == string.Empty ? "false" : overwrite) +
+                SecurityElement.Escape(string.Format("{0} contacts accepted, the first named {3}, with {1} group links, overwrite {2}.", contacts, groups, overwrite == string.Empty ? "false" : overwrite, first)) +
                 "</veldavanAddressbook:Response></veldavanAddressbook:AddressbookResponse>");
         }
 
@@ -95,7 +96,7 @@ namespace AddressbookService
                 (detail == null ? string.Empty : "<detail>" + SecurityElement.Escape(detail) + "</detail>") + "</SOAP-ENV:Fault>");
         }
 
-        // The client reads the body as the envelope's second child, so a header always comes first.
+        // An empty header comes before the body, as the service sends one.
         private static string Envelope(string body)
         {
             return "<SOAP-ENV:Envelope xmlns:SOAP-ENV=\"" + SoapNamespace + "\"><SOAP-ENV:Header/><SOAP-ENV:Body>" + body + "</SOAP-ENV:Body></SOAP-ENV:Envelope>";

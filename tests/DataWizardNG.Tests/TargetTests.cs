@@ -41,19 +41,20 @@ namespace DataWizardNG.Tests
         public void A_request_goes_out_as_a_soap_envelope_and_the_reply_is_read_back()
         {
             var request = new AddressbookRequest { Overwrite = OverwriteType.all };
-            var ada = new ContactType();
-            ada.ContactDetails.Firstname = "Ada";
-            ada.ContactDetails.Email = "ada@example.org";
+            var zoe = new ContactType();
+            zoe.ContactDetails.Firstname = "Zoë";
+            zoe.ContactDetails.Email = "zoe@example.org";
             var group = new GroupType();
             group.GroupDetails.Name = "Year 7";
-            ada.AssociatedGroups.Add(group.GroupDetails);
-            request.Addressbook.AddContact(ada);
+            group.DisassociatedSubGroups.Add(new GroupType());
+            zoe.AssociatedGroups.Add(group.GroupDetails);
+            request.Addressbook.AddContact(zoe);
             request.Addressbook.AddContact(new ContactType());
             request.Addressbook.AddContact(new ContactType());
 
             var response = new Plugins.Target.DordeDex.VeldavanAddressbookService("school", "secret").Addressbook(request);
 
-            Assert.Equal("3 contacts accepted with 1 group links, overwrite all.", response.Response);
+            Assert.Equal("3 contacts accepted, the first named Zoë, with 1 group links, overwrite all.", response.Response);
         }
 
         [Fact]

@@ -473,6 +473,7 @@ namespace DataWizardNG.Plugins.Target.DordeDex.BelveRelService {
             this.associatedContactsField = new System.Collections.Generic.List<ContactDetailsType>();
             this.disassociatedContactsField = new System.Collections.Generic.List<ContactDetailsType>();
             this.subGroupsField = new System.Collections.Generic.List<GroupType>();
+            this.disassociatedSubGroupsField = new System.Collections.Generic.List<GroupType>();
         }
         
         [System.Xml.Serialization.XmlElementAttribute(Order=0)]
