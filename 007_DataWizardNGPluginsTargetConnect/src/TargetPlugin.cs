@@ -34,8 +34,8 @@ namespace DataWizardNG.Plugins.Target.ConnectTeacher
     }
 
     /// <summary>
-    /// GetHeaders compares this with the upload's type to decide whether to rebuild the headers. It
-    /// starts empty, so any non-empty type triggers a build.
+    /// GetHeaders compares this with the upload's type to decide whether to rebuild the headers,
+    /// and stores the type it built them for. The first call always builds them.
     /// </summary>
     private string uploadType = string.Empty;
 
@@ -70,9 +70,10 @@ namespace DataWizardNG.Plugins.Target.ConnectTeacher
       }
       else
       {
-        if (this.uploadType != upload.UploadType)
+        if (headers == null || this.uploadType != upload.UploadType)
         {
           CreateHeaders(upload.UploadType);
+          this.uploadType = upload.UploadType;
         }
         return headers;
       }
