@@ -26,6 +26,9 @@ namespace DataWizardNG.Plugins.Source.Generic.Odbc
         [DllImport("odbc32.dll", CharSet = CharSet.Ansi)]
         public static extern int SQLAllocEnv(ref int EnvHandle);
 
+        [DllImport("odbc32.dll", CharSet = CharSet.Ansi)]
+        public static extern int SQLFreeEnv(int EnvHandle);
+
         public static List<string> GetOdbcList()
         {
             List<string> list = new List<String>();
@@ -53,6 +56,9 @@ namespace DataWizardNG.Plugins.Source.Generic.Odbc
                     list.Add(sb.ToString());
                     res1 = SQLDataSources(envHandle, 1, sb, sb.Capacity, ref outn, sb2, sb2.Capacity, ref outn2);
                 }
+
+                // The environment handle is released once the names are read.
+                SQLFreeEnv(envHandle);
             }
 
             return list;
@@ -64,9 +70,11 @@ namespace DataWizardNG.Plugins.Source.Generic.Odbc
         /// </summary>
         public static void TestConnectionAndSql(string dsn, string username, string password, string sqlQuery)
         {
-            var conn = new OdbcConnection(CreateConnectionString(dsn, username, password));
-            conn.Open();
-            conn.Close();
+            using (var conn = new OdbcConnection(CreateConnectionString(dsn, username, password)))
+            {
+                conn.Open();
+                conn.Close();
+            }
         }
 
 
