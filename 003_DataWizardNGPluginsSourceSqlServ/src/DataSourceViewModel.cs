@@ -172,9 +172,11 @@ namespace DataWizardNG.Plugins.Source.SqlServer
 
         public void TestConnection() 
         {
-            SqlConnection connection = new SqlConnection(this.ConnectionString);
-            connection.Open();
-            connection.Close();
+            using (SqlConnection connection = new SqlConnection(this.ConnectionString))
+            {
+                connection.Open();
+                connection.Close();
+            }
         }
 
 
