@@ -32,7 +32,7 @@ namespace DataWizardNG.Engine.Transformation
         private bool previewOnly;
         private IList<IList<string>> processedData;
         /// <summary>
-        /// Never set in the code shown, so the cancel checks below never stop the run.
+        /// Nothing sets it yet, so the cancel checks below never stop the run.
         /// </summary>
         private bool cancel;
         private UploadHistory uploadHistory;
@@ -124,14 +124,14 @@ namespace DataWizardNG.Engine.Transformation
             {
                 UpdateStatus(uploads, upload, "Failed");
                 CreateUploadHistoryItem("Failed", string.Format("Error 90100 - The selected data file was not available for processing '{0}'. Please select another file.",upload.Name), nrEx.StackTrace, upload.Id);
-                DataWizardNG.Plugin.Api.Interfaces.Logger.Error(string.Format("Error 90100 - The selected data file was not available for processing '{0}'. Please select another file.", upload.Name), nrEx);
+                Logger.Error(string.Format("Error 90100 - The selected data file was not available for processing '{0}'. Please select another file.", upload.Name), nrEx);
                 return;
             }
             catch (Exception ex)
             {
                 UpdateStatus(uploads, upload, "Failed");
                 CreateUploadHistoryItem("Failed", ex.Message, ex.StackTrace, upload.Id);
-                DataWizardNG.Plugin.Api.Interfaces.Logger.Error(string.Format("An error occurred processing '{0}'.", upload.Name), ex);
+                Logger.Error(string.Format("An error occurred processing '{0}'.", upload.Name), ex);
                 return;
             }
 
@@ -149,7 +149,7 @@ namespace DataWizardNG.Engine.Transformation
                 {
                     UpdateStatus(uploads, upload, "Failed");
                     CreateUploadHistoryItem("Failed", ex.Message, ex.StackTrace, upload.Id);
-                    DataWizardNG.Plugin.Api.Interfaces.Logger.Error(string.Format("An error occurred processing '{0}'.", upload.Name), ex);
+                    Logger.Error(string.Format("An error occurred processing '{0}'.", upload.Name), ex);
                     return;
                 }
             }
@@ -182,23 +182,23 @@ namespace DataWizardNG.Engine.Transformation
                         }
                     }
 
-                    UploadHistoryItem uploadHistoryItem1 = new UploadHistoryItem();
+                    UploadHistoryItem historyItem = new UploadHistoryItem();
                     if (uploadHistory.UploadHistoryItems == null)
                     {
                         uploadHistory.UploadHistoryItems = new SafeObservable<UploadHistoryItem>();
                     }
                     
-                    uploadHistoryItem1.CompletedOn = DateTime.Now;
-                    uploadHistoryItem1.DataSourceName = upload.DataSourceProperties["Name"];
-                    uploadHistoryItem1.ErrorMessage = errorMessage;
-                    uploadHistoryItem1.Name = upload.Name;
-                    uploadHistoryItem1.Result = status;
-                    uploadHistoryItem1.StackTrace = stackTrace;
-                    uploadHistoryItem1.UploadId = uploadId;
-                    uploadHistoryItem1.CompletedUploadId = importId;
-                    uploadHistoryItem1.ProductType = upload.ProductType;
-                    uploadHistoryItem1.UploadType = upload.UploadType;
-                    historyItems.Add(uploadHistoryItem1);
+                    historyItem.CompletedOn = DateTime.Now;
+                    historyItem.DataSourceName = upload.DataSourceProperties["Name"];
+                    historyItem.ErrorMessage = errorMessage;
+                    historyItem.Name = upload.Name;
+                    historyItem.Result = status;
+                    historyItem.StackTrace = stackTrace;
+                    historyItem.UploadId = uploadId;
+                    historyItem.CompletedUploadId = importId;
+                    historyItem.ProductType = upload.ProductType;
+                    historyItem.UploadType = upload.UploadType;
+                    historyItems.Add(historyItem);
 
                     uploadHistory.UploadHistoryItems = historyItems;
                     Serializer.Serialize(uploadHistory);

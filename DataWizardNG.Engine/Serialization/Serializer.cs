@@ -52,24 +52,24 @@ using System.Xml;
 
                         foreach (UploadItem uploadItem in uploads.UploadItems)
                         {
-                            XmlElement xNode_Shortcut = xDoc.CreateElement("UploadItem");
-                            xNode_Shortcut.SetAttribute("UploadNow", uploadItem.UploadNow.ToString());
-                            xNode_Shortcut.SetAttribute("RetryCount", uploadItem.RetryCount.ToString());
-                            xNode_Shortcut.SetAttribute("Status", uploadItem.Status);
-                            xNode_Shortcut.SetAttribute("DataSourceName", uploadItem.DataSourceName);
-                            xNode_Shortcut.SetAttribute("Enabled", uploadItem.Enabled.ToString());
-                            xNode_Shortcut.SetAttribute("Frequency", uploadItem.Frequency);
-                            xNode_Shortcut.SetAttribute("LastRunResult", uploadItem.LastRunResult);
-                            xNode_Shortcut.SetAttribute("LastRunTime", uploadItem.LastRunTime.HasValue ? uploadItem.LastRunTime.ToString() : string.Empty);
-                            xNode_Shortcut.SetAttribute("SqlQueryName", uploadItem.SqlQueryName);
-                            xNode_Shortcut.SetAttribute("NextRunTime", uploadItem.NextRunTime.ToString());
-                            xNode_Shortcut.SetAttribute("Name", uploadItem.Name);
-                            xNode_Shortcut.SetAttribute("Id", uploadItem.Id.ToString());
-                            xNode_Shortcut.SetAttribute("ProductType", uploadItem.ProductType);
-                            xNode_Shortcut.SetAttribute("UploadType", uploadItem.UploadType);
+                            XmlElement xNode_UploadItem = xDoc.CreateElement("UploadItem");
+                            xNode_UploadItem.SetAttribute("UploadNow", uploadItem.UploadNow.ToString());
+                            xNode_UploadItem.SetAttribute("RetryCount", uploadItem.RetryCount.ToString());
+                            xNode_UploadItem.SetAttribute("Status", uploadItem.Status);
+                            xNode_UploadItem.SetAttribute("DataSourceName", uploadItem.DataSourceName);
+                            xNode_UploadItem.SetAttribute("Enabled", uploadItem.Enabled.ToString());
+                            xNode_UploadItem.SetAttribute("Frequency", uploadItem.Frequency);
+                            xNode_UploadItem.SetAttribute("LastRunResult", uploadItem.LastRunResult);
+                            xNode_UploadItem.SetAttribute("LastRunTime", uploadItem.LastRunTime.HasValue ? uploadItem.LastRunTime.ToString() : string.Empty);
+                            xNode_UploadItem.SetAttribute("SqlQueryName", uploadItem.SqlQueryName);
+                            xNode_UploadItem.SetAttribute("NextRunTime", uploadItem.NextRunTime.ToString());
+                            xNode_UploadItem.SetAttribute("Name", uploadItem.Name);
+                            xNode_UploadItem.SetAttribute("Id", uploadItem.Id.ToString());
+                            xNode_UploadItem.SetAttribute("ProductType", uploadItem.ProductType);
+                            xNode_UploadItem.SetAttribute("UploadType", uploadItem.UploadType);
 
                             // Store element
-                            uploadItems.AppendChild(xNode_Shortcut);
+                            uploadItems.AppendChild(xNode_UploadItem);
                         }
 
                         xDoc.AppendChild(uploadItems);
@@ -302,72 +302,72 @@ using System.Xml;
                             contacts.SetAttribute("Type", upload.Contacts.ContactType.ToString());
                             contacts.SetAttribute("PreserveData", upload.Contacts.PreserveData.ToString());
                             contacts.SetAttribute("RefreshGroups", upload.Contacts.RefreshGroups.ToString());
-                            XmlElement removeBRefreshes = xDoc.CreateElement("RemoveByRefreshes");
+                            XmlElement removeByRefreshes = xDoc.CreateElement("RemoveByRefreshes");
 
                             if (upload.Contacts.RemoveByRefreshAdmin)
                             {
                                 XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
                                 removeByRefresh.SetAttribute("Type", "Admin");
-                                removeBRefreshes.AppendChild(removeByRefresh);
+                                removeByRefreshes.AppendChild(removeByRefresh);
                             }
 
                             if (upload.Contacts.RemoveByRefreshFaculty)
                             {
                                 XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
                                 removeByRefresh.SetAttribute("Type", "Faculty");
-                                removeBRefreshes.AppendChild(removeByRefresh);
+                                removeByRefreshes.AppendChild(removeByRefresh);
                             }
 
                             if (upload.Contacts.RemoveByRefreshOther)
                             {
                                 XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
                                 removeByRefresh.SetAttribute("Type", "Other");
-                                removeBRefreshes.AppendChild(removeByRefresh);
+                                removeByRefreshes.AppendChild(removeByRefresh);
                             }
 
                             if (upload.Contacts.RemoveByRefreshStudent)
                             {
                                 XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
                                 removeByRefresh.SetAttribute("Type", "Student");
-                                removeBRefreshes.AppendChild(removeByRefresh);
+                                removeByRefreshes.AppendChild(removeByRefresh);
                             }
 
                             if (upload.Contacts.RemoveByRefreshStaff)
                             {
                                 XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
                                 removeByRefresh.SetAttribute("Type", "Staff");
-                                removeBRefreshes.AppendChild(removeByRefresh);
+                                removeByRefreshes.AppendChild(removeByRefresh);
                             }
 
                             if (upload.Contacts.RemoveByRefreshResident)
                             {
                                 XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
                                 removeByRefresh.SetAttribute("Type", "Resident");
-                                removeBRefreshes.AppendChild(removeByRefresh);
+                                removeByRefreshes.AppendChild(removeByRefresh);
                             }
 
                             if (upload.Contacts.RemoveByRefreshBusiness)
                             {
                                 XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
                                 removeByRefresh.SetAttribute("Type", "Business");
-                                removeBRefreshes.AppendChild(removeByRefresh);
+                                removeByRefreshes.AppendChild(removeByRefresh);
                             }
 
                             if (upload.Contacts.RemoveByRefreshEmployee)
                             {
                                 XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
                                 removeByRefresh.SetAttribute("Type", "Employee");
-                                removeBRefreshes.AppendChild(removeByRefresh);
+                                removeByRefreshes.AppendChild(removeByRefresh);
                             }
 
                             if (upload.Contacts.RemoveByRefreshProspect)
                             {
                                 XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
                                 removeByRefresh.SetAttribute("Type", "Prospect");
-                                removeBRefreshes.AppendChild(removeByRefresh);
+                                removeByRefreshes.AppendChild(removeByRefresh);
                             }
 
-                            contacts.AppendChild(removeBRefreshes);
+                            contacts.AppendChild(removeByRefreshes);
                             uploadNode.AppendChild(contacts);
                         }
 
@@ -387,10 +387,10 @@ using System.Xml;
                         headers.SetAttribute("ContainsHeaderRow", upload.ContainsHeaderRow.ToString());
                         foreach (HeaderItem headerItem in upload.Headers)
                         {
-                            XmlElement xNode_Property = xDoc.CreateElement("Header");
-                            xNode_Property.SetAttribute("Position", headerItem.Column.ToString());
-                            xNode_Property.SetAttribute("Name", headerItem.SelectedProductHeader);
-                            headers.AppendChild(xNode_Property);
+                            XmlElement xNode_Header = xDoc.CreateElement("Header");
+                            xNode_Header.SetAttribute("Position", headerItem.Column.ToString());
+                            xNode_Header.SetAttribute("Name", headerItem.SelectedProductHeader);
+                            headers.AppendChild(xNode_Header);
                         }
 
                         uploadNode.AppendChild(headers);
