@@ -262,7 +262,7 @@ namespace DataWizardNG.Plugins.Source.Generic.TextFile
         /// </summary>
         public override bool IsValid()
         {
-            bool isValid = false;
+            bool filePathMissing = false;
 
             // Must be set before the FilePath notification so the indexer reports the error during
             // this check.
@@ -270,7 +270,7 @@ namespace DataWizardNG.Plugins.Source.Generic.TextFile
 
             if (string.IsNullOrEmpty(FilePath))
             {
-                isValid = true;
+                filePathMissing = true;
                 OnPropertyChanged("FilePath");
             }
             else
@@ -299,7 +299,7 @@ namespace DataWizardNG.Plugins.Source.Generic.TextFile
 
             processingErrors = false;
 
-            return !isValid;
+            return !filePathMissing;
         }
 
         #region IDataErrorInfo Members
