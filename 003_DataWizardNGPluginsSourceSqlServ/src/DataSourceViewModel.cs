@@ -237,24 +237,23 @@ namespace DataWizardNG.Plugins.Source.SqlServer
       
  
         /// <summary>
-        /// Here "result" means "an error was found", and the method returns its negation. The flag
-        /// is raised only while the change events fire, so the indexer reports "Required." just for
-        /// this pass.
+        /// The processingErrors flag is raised only while the change events fire, so the indexer
+        /// reports "Required." just for this pass.
         /// </summary>
         public override bool IsValid()
         {
-            bool result = false;
+            bool hasError = false;
 
             this.processingErrors = true;
 
             if (string.IsNullOrEmpty(this.SqlQuery))
             {
-                result = true;
+                hasError = true;
                 this.OnPropertyChanged("SqlQuery");
             }
             if (string.IsNullOrWhiteSpace(this.ConnectionString))
             {
-                result = true;
+                hasError = true;
                 this.OnPropertyChanged("ConnectionString");
             }
             this.processingErrors = false;
@@ -262,22 +261,22 @@ namespace DataWizardNG.Plugins.Source.SqlServer
             try
             {
                 //if we haven't hit a validation error then try to read the data
-                if(!result)
+                if(!hasError)
                     PluginManager.GetSourcePluginByName("Microsoft SQL Server").GetData(base.Upload);
             }
             catch(Exception ex)
             {
                 // Keeps only the text after the last ']' in the message. With no ']', LastIndexOf
                 // gives -1, so Substring(0) keeps the whole message.
-                int lastParen = ex.Message.LastIndexOf(']');
+                int lastBracket = ex.Message.LastIndexOf(']');
                 // Disables the tab before rethrowing, so the wizard cannot go forward on a failed
                 // query.
                 base.IsTabEnabled = false;
                 this.OnPropertyChanged("IsTabEnabled");
-                throw new System.ApplicationException(ex.Message.Substring(lastParen + 1));
+                throw new System.ApplicationException(ex.Message.Substring(lastBracket + 1));
             }
 
-            return !result;
+            return !hasError;
         }
 
     }
