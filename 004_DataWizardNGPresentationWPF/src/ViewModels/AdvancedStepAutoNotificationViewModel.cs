@@ -430,32 +430,30 @@ namespace DataWizardNG.Presentation.WPF.ViewModels
         /// </summary>
         public override bool IsValid()
         {
-            // Despite its name, this flag becomes true when any field is missing; the method
-            // returns its negation.
-            bool isValid = false;
+            bool hasError = false;
             // Raised only for the duration of this method so that the indexer reports errors just
             // during a validation pass, not while the user is still typing.
             processingErrors = true;
 
             if (string.IsNullOrWhiteSpace(TemplateName))
             {
-                isValid = true;
+                hasError = true;
                 this.OnPropertyChanged("TemplateName");
             }
             if (ReferenceEquals(ContactType, null))
             {
-                isValid = true;
+                hasError = true;
                 this.OnPropertyChanged("ContactType");
             }
             if (string.IsNullOrWhiteSpace(TimeToSend))
             {
-                isValid = true;
+                hasError = true;
                 this.OnPropertyChanged("TimeToSend");
             }
             // Reset before returning so later re-queries from the view, such as after an edit,
             // report no error.
             processingErrors = false;
-            return !isValid;
+            return !hasError;
         }
     }
 }

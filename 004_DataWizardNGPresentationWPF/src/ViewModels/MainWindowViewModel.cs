@@ -345,7 +345,7 @@ namespace DataWizardNG.Presentation.WPF.ViewModels
                                      var upload = new Upload();
                                      // The full upload is read by its Id only to get ProductType,
                                      // which selects the target plugin.
-                                     Serializer.Deserialize((IUpload)upload, SelectedHistoryItem.UploadId);
+                                     Serializer.Deserialize(upload, SelectedHistoryItem.UploadId);
                                      // ResultsView raises no change notification, so this field
                                      // must be set before the dialog takes this as its
                                      // DataContext.

@@ -162,8 +162,7 @@ namespace DataWizardNG.Presentation.WPF.ViewModels
 
         public override bool IsValid()
         {
-            // Here `valid` is true when an error has been found; the method returns its negation.
-            var valid = false;
+            var hasError = false;
             // Turns on error reporting in the indexer while the property-changed events below make
             // the bindings re-query it.
             processingErrors = true;
@@ -172,19 +171,19 @@ namespace DataWizardNG.Presentation.WPF.ViewModels
 
             if (StartDate == null)
             {
-                valid = true;
+                hasError = true;
                 OnPropertyChanged("StartDate");
             }
 
             if (StartTime == null)
             {
-                valid = true;
+                hasError = true;
                 OnPropertyChanged("StartTime");
             }
 
             if (!Sunday && !Monday && !Tuesday && !Wednesday && !Thursday && !Friday && !Saturday)
             {
-                valid = true;
+                hasError = true;
                 // Only "Monday" is raised, so the message for having no weekday selected appears
                 // on that field alone.
                 OnPropertyChanged("Monday");
@@ -192,19 +191,19 @@ namespace DataWizardNG.Presentation.WPF.ViewModels
 
             if (!converts)
             {
-                valid = true;
+                hasError = true;
                 OnPropertyChanged("NWeeks");
             }
             else if (String.IsNullOrWhiteSpace(NWeeks) || int.Parse(NWeeks) < 1 || int.Parse(NWeeks) > 52)
             {
-                valid = true;
+                hasError = true;
                 OnPropertyChanged("NWeeks");
             }
 
             // Reporting is switched off again afterwards, so later edits do not show errors until
             // the next IsValid call.
             processingErrors = false;
-            return !valid;
+            return !hasError;
         }
 
 
