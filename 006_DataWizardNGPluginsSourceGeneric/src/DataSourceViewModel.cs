@@ -383,9 +383,7 @@ namespace DataWizardNG.Plugins.Source.Generic.Odbc
 
         public override bool IsValid()
         {
-            // Here true means at least one required field is empty; the method returns its
-            // negation.
-            bool result = false;
+            bool hasError = false;
 
             // Turning processingErrors on before each notification makes the bound fields re-query
             // the indexer and show "Required."; it is turned off right after, so later edits clear
@@ -393,7 +391,7 @@ namespace DataWizardNG.Plugins.Source.Generic.Odbc
             processingErrors = true;
             if (string.IsNullOrEmpty(SqlQuery))
             {
-                result = true;
+                hasError = true;
                 OnPropertyChanged("SqlQuery");
             }
 
@@ -401,19 +399,19 @@ namespace DataWizardNG.Plugins.Source.Generic.Odbc
             // pass.
             if (string.IsNullOrEmpty(Username))
             {
-                result = true;
+                hasError = true;
                 OnPropertyChanged("Username");
             }
 
             if (string.IsNullOrEmpty(Password))
             {
-                result = true;
+                hasError = true;
                 OnPropertyChanged("Password");
             }
 
             if (Dsn == null)
             {
-                result = true;
+                hasError = true;
                 OnPropertyChanged("Dsn");
             }
 
@@ -423,7 +421,7 @@ namespace DataWizardNG.Plugins.Source.Generic.Odbc
             {
                 // The fetch runs only when all four fields are filled; its result is not used
                 // here, only any exception it throws.
-                if (!result)
+                if (!hasError)
                 {
                     // Looked up by the name ODBC, the Name that SourcePlugin reports.
                     var sourcePlugin = PluginManager.GetSourcePluginByName("ODBC");
@@ -445,7 +443,7 @@ namespace DataWizardNG.Plugins.Source.Generic.Odbc
             }
 
             // True only when every required field is filled and the fetch did not throw.
-            return !result;
+            return !hasError;
         }
 
         #endregion ***** Interface Elements *****

@@ -36,25 +36,25 @@ namespace DataWizardNG.Plugins.Source.Generic.Odbc
 
                            
             // Only a result of -1 skips enumeration, and the list is then returned empty.
-            int res = SQLAllocEnv(ref envHandle);
+            int allocResult = SQLAllocEnv(ref envHandle);
                         
-            if (-1 != res)
+            if (-1 != allocResult)
             {
-                int res1;
-                StringBuilder sb = new StringBuilder(1024);
-                StringBuilder sb2 = new StringBuilder(1024);
-                int outn = 0;
-                int outn2 = 0;
+                int fetchResult;
+                StringBuilder serverName = new StringBuilder(1024);
+                StringBuilder driver = new StringBuilder(1024);
+                int serverNameLength = 0;
+                int driverLength = 0;
                 // The first call uses a different direction argument from the repeated calls in
                 // the loop; the loop keeps going while the call returns 0 and stops on any other
                 // result.
-                res1 = SQLDataSources(envHandle, 32, sb, sb.Capacity, ref outn, sb2, sb2.Capacity, ref outn2);
+                fetchResult = SQLDataSources(envHandle, 32, serverName, serverName.Capacity, ref serverNameLength, driver, driver.Capacity, ref driverLength);
 
-                while (0 == res1)
+                while (0 == fetchResult)
                 {
                     // Only the name buffer is collected; each call overwrites both buffers.
-                    list.Add(sb.ToString());
-                    res1 = SQLDataSources(envHandle, 1, sb, sb.Capacity, ref outn, sb2, sb2.Capacity, ref outn2);
+                    list.Add(serverName.ToString());
+                    fetchResult = SQLDataSources(envHandle, 1, serverName, serverName.Capacity, ref serverNameLength, driver, driver.Capacity, ref driverLength);
                 }
 
                 // The environment handle is released once the names are read.
