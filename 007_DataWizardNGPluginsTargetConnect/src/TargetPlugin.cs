@@ -147,12 +147,12 @@ namespace DataWizardNG.Plugins.Target.ConnectTeacher
     #region Helper Methods
     private string CreateFile(IUpload upload, IList<IList<string>> data)
     {
-      bool flag = true;
+      bool writing = true;
       // The file goes under the machine-wide application data folder, for example
       // ...\Corvanta\Connect\Data Uploader\sdata.txt for a Student upload. If that folder does
       // not exist, the writer throws and the exception propagates.
       string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Corvanta", "Connect", "Data Uploader", this.GetFileName(upload));
-      while (flag)
+      while (writing)
       {
         try
         {
@@ -177,14 +177,14 @@ namespace DataWizardNG.Plugins.Target.ConnectTeacher
           // is tried again at once. Any other error is rethrown.
           if (ex.Message.Contains("another process"))
           {
-            flag = true;
+            writing = true;
             continue;
           }
           else
             throw;
         }
         // This is reached only after a write completes, and it ends the loop.
-        flag = false;
+        writing = false;
       }
       return path;
     }
