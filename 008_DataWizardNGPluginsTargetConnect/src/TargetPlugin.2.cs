@@ -163,7 +163,7 @@ namespace DataWizardNG.Plugins.Target.ConnectNG
                     // attempts in all; each pass rebuilds the connection, the form fields and the
                     // backup file from scratch, so a retried upload overwrites the earlier backup.
                     // The reply and the backup file are closed first.
-                    var reply = ex is WebException ? ((WebException)ex).Response as HttpWebResponse : null;
+                    var reply = (ex as WebException)?.Response as HttpWebResponse;
                     var serverError = reply != null && reply.StatusCode == HttpStatusCode.InternalServerError;
                     if (reply != null)
                         reply.Close();

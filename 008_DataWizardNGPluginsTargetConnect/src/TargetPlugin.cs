@@ -125,7 +125,7 @@ namespace DataWizardNG.Plugins.Target.ConnectNG
                     // For an HTTP error status GetResponse throws a WebException that holds the
                     // reply; its status is read and the reply closed. The backup file is closed too,
                     // so a failure before Close leaves it unlocked.
-                    var reply = ex is WebException ? ((WebException)ex).Response as HttpWebResponse : null;
+                    var reply = (ex as WebException)?.Response as HttpWebResponse;
                     var serverError = reply != null && reply.StatusCode == HttpStatusCode.InternalServerError;
                     if (reply != null)
                         reply.Close();
