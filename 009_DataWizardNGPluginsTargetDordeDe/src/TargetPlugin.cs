@@ -101,14 +101,14 @@ namespace DataWizardNG.Plugins.Target.DordeDex {
                     IEnumerable<ContactType> tempList = request.Addressbook.Contact.Skip(i).Take(MaxContacts);
                     breakdownContacts.Add(tempList);
                 }
-                bool firstcallMade = true;
+                bool firstCall = true;
                 foreach (IEnumerable<ContactType> contacts in breakdownContacts)
                 {
                     AddressbookRequest req = new AddressbookRequest();
                     // Only the first chunk carries the overwrite mode the user chose. Every later
                     // chunk is sent with the same value that update mode uses, so the chosen mode
                     // is applied only once.
-                    if(firstcallMade)
+                    if(firstCall)
                     {
                         req.Overwrite = request.Overwrite;
                     }
@@ -118,7 +118,7 @@ namespace DataWizardNG.Plugins.Target.DordeDex {
                     }
                     req.Addressbook.Contact = contacts.ToList();
                     response = service.Addressbook(req);
-			        firstcallMade = false;
+			        firstCall = false;
                 }
                 service = null;
                 // Responses from the earlier chunks are discarded. The caller sees only the last
@@ -260,84 +260,84 @@ namespace DataWizardNG.Plugins.Target.DordeDex {
 					// description is set only if its own column is mapped too, and an empty name
 					// cell still adds a group.
 					if( headerMap.ContainsKey("1: GROUP NAME") ){
-						GroupType gt1 = new GroupType();
-						gt1.GroupDetails.Name = row[headerMap["1: GROUP NAME"]];
+						GroupType groupEntry = new GroupType();
+						groupEntry.GroupDetails.Name = row[headerMap["1: GROUP NAME"]];
 						if( headerMap.ContainsKey("1: GROUP DESCRIPTION") ){
-							gt1.GroupDetails.Description = row[headerMap["1: GROUP DESCRIPTION"]];
+							groupEntry.GroupDetails.Description = row[headerMap["1: GROUP DESCRIPTION"]];
 						}
-						contact.AssociatedGroups.Add(gt1.GroupDetails);
+						contact.AssociatedGroups.Add(groupEntry.GroupDetails);
 					}
 					if( headerMap.ContainsKey("2: GROUP NAME") ){
-						GroupType gt1 = new GroupType();
-						gt1.GroupDetails.Name = row[headerMap["2: GROUP NAME"]];
+						GroupType groupEntry = new GroupType();
+						groupEntry.GroupDetails.Name = row[headerMap["2: GROUP NAME"]];
 						if( headerMap.ContainsKey("2: GROUP DESCRIPTION") ){
-							gt1.GroupDetails.Description = row[headerMap["2: GROUP DESCRIPTION"]];
+							groupEntry.GroupDetails.Description = row[headerMap["2: GROUP DESCRIPTION"]];
 						}
-						contact.AssociatedGroups.Add(gt1.GroupDetails);
+						contact.AssociatedGroups.Add(groupEntry.GroupDetails);
 					}
 					if( headerMap.ContainsKey("3: GROUP NAME") ){
-						GroupType gt1 = new GroupType();
-						gt1.GroupDetails.Name = row[headerMap["3: GROUP NAME"]];
+						GroupType groupEntry = new GroupType();
+						groupEntry.GroupDetails.Name = row[headerMap["3: GROUP NAME"]];
 						if( headerMap.ContainsKey("3: GROUP DESCRIPTION") ){
-							gt1.GroupDetails.Description = row[headerMap["3: GROUP DESCRIPTION"]];
+							groupEntry.GroupDetails.Description = row[headerMap["3: GROUP DESCRIPTION"]];
 						}
-						contact.AssociatedGroups.Add(gt1.GroupDetails);
+						contact.AssociatedGroups.Add(groupEntry.GroupDetails);
 					}
 					if( headerMap.ContainsKey("4: GROUP NAME") ){
-						GroupType gt1 = new GroupType();
-						gt1.GroupDetails.Name = row[headerMap["4: GROUP NAME"]];
+						GroupType groupEntry = new GroupType();
+						groupEntry.GroupDetails.Name = row[headerMap["4: GROUP NAME"]];
 						if( headerMap.ContainsKey("4: GROUP DESCRIPTION") ){
-							gt1.GroupDetails.Description = row[headerMap["4: GROUP DESCRIPTION"]];
+							groupEntry.GroupDetails.Description = row[headerMap["4: GROUP DESCRIPTION"]];
 						}
-						contact.AssociatedGroups.Add(gt1.GroupDetails);
+						contact.AssociatedGroups.Add(groupEntry.GroupDetails);
 					}
 					if( headerMap.ContainsKey("5: GROUP NAME") ){
-						GroupType gt1 = new GroupType();
-						gt1.GroupDetails.Name = row[headerMap["5: GROUP NAME"]];
+						GroupType groupEntry = new GroupType();
+						groupEntry.GroupDetails.Name = row[headerMap["5: GROUP NAME"]];
 						if( headerMap.ContainsKey("5: GROUP DESCRIPTION") ){
-							gt1.GroupDetails.Description = row[headerMap["5: GROUP DESCRIPTION"]];
+							groupEntry.GroupDetails.Description = row[headerMap["5: GROUP DESCRIPTION"]];
 						}
-						contact.AssociatedGroups.Add(gt1.GroupDetails);
+						contact.AssociatedGroups.Add(groupEntry.GroupDetails);
 					}
 					if( headerMap.ContainsKey("6: GROUP NAME") ){
-						GroupType gt1 = new GroupType();
-						gt1.GroupDetails.Name = row[headerMap["6: GROUP NAME"]];
+						GroupType groupEntry = new GroupType();
+						groupEntry.GroupDetails.Name = row[headerMap["6: GROUP NAME"]];
 						if( headerMap.ContainsKey("6: GROUP DESCRIPTION") ){
-							gt1.GroupDetails.Description = row[headerMap["6: GROUP DESCRIPTION"]];
+							groupEntry.GroupDetails.Description = row[headerMap["6: GROUP DESCRIPTION"]];
 						}
-						contact.AssociatedGroups.Add(gt1.GroupDetails);
+						contact.AssociatedGroups.Add(groupEntry.GroupDetails);
 					}
 					if( headerMap.ContainsKey("7: GROUP NAME") ){
-						GroupType gt1 = new GroupType();
-						gt1.GroupDetails.Name = row[headerMap["7: GROUP NAME"]];
+						GroupType groupEntry = new GroupType();
+						groupEntry.GroupDetails.Name = row[headerMap["7: GROUP NAME"]];
 						if( headerMap.ContainsKey("7: GROUP DESCRIPTION") ){
-							gt1.GroupDetails.Description = row[headerMap["7: GROUP DESCRIPTION"]];
+							groupEntry.GroupDetails.Description = row[headerMap["7: GROUP DESCRIPTION"]];
 						}
-						contact.AssociatedGroups.Add(gt1.GroupDetails);
+						contact.AssociatedGroups.Add(groupEntry.GroupDetails);
 					}
 					if( headerMap.ContainsKey("8: GROUP NAME") ){
-						GroupType gt1 = new GroupType();
-						gt1.GroupDetails.Name = row[headerMap["8: GROUP NAME"]];
+						GroupType groupEntry = new GroupType();
+						groupEntry.GroupDetails.Name = row[headerMap["8: GROUP NAME"]];
 						if( headerMap.ContainsKey("8: GROUP DESCRIPTION") ){
-							gt1.GroupDetails.Description = row[headerMap["8: GROUP DESCRIPTION"]];
+							groupEntry.GroupDetails.Description = row[headerMap["8: GROUP DESCRIPTION"]];
 						}
-						contact.AssociatedGroups.Add(gt1.GroupDetails);
+						contact.AssociatedGroups.Add(groupEntry.GroupDetails);
 					}
 					if( headerMap.ContainsKey("9: GROUP NAME") ){
-						GroupType gt1 = new GroupType();
-						gt1.GroupDetails.Name = row[headerMap["9: GROUP NAME"]];
+						GroupType groupEntry = new GroupType();
+						groupEntry.GroupDetails.Name = row[headerMap["9: GROUP NAME"]];
 						if( headerMap.ContainsKey("9: GROUP DESCRIPTION") ){
-							gt1.GroupDetails.Description = row[headerMap["9: GROUP DESCRIPTION"]];
+							groupEntry.GroupDetails.Description = row[headerMap["9: GROUP DESCRIPTION"]];
 						}
-						contact.AssociatedGroups.Add(gt1.GroupDetails);
+						contact.AssociatedGroups.Add(groupEntry.GroupDetails);
 					}
 					if( headerMap.ContainsKey("10: GROUP NAME") ){
-						GroupType gt1 = new GroupType();
-						gt1.GroupDetails.Name = row[headerMap["10: GROUP NAME"]];
+						GroupType groupEntry = new GroupType();
+						groupEntry.GroupDetails.Name = row[headerMap["10: GROUP NAME"]];
 						if( headerMap.ContainsKey("10: GROUP DESCRIPTION") ){
-							gt1.GroupDetails.Description = row[headerMap["10: GROUP DESCRIPTION"]];
+							groupEntry.GroupDetails.Description = row[headerMap["10: GROUP DESCRIPTION"]];
 						}
-						contact.AssociatedGroups.Add(gt1.GroupDetails);
+						contact.AssociatedGroups.Add(groupEntry.GroupDetails);
 					}					
 					// Only data rows reach here. The header row is skipped by the firstrow flag,
 					// which is cleared after the first pass.

@@ -140,13 +140,13 @@ namespace DataWizardNG.Plugins.Target.DordeDex
                     // namespace URI, whatever prefix the reply uses.
                     nsmgr.AddNamespace("SOAP-ENV", "http://schemas.xmlsoap.org/soap/envelope/");
 
-                    string strErrorMesssage = xdResponse.SelectSingleNode("SOAP-ENV:Envelope/SOAP-ENV:Body/SOAP-ENV:Fault/faultstring", nsmgr).InnerText;
+                    string strErrorMessage = xdResponse.SelectSingleNode("SOAP-ENV:Envelope/SOAP-ENV:Body/SOAP-ENV:Fault/faultstring", nsmgr).InnerText;
 
                     // The server's authentication failure text is swapped for a short message a
                     // user can act on.
-                    if (strErrorMesssage.Contains("com.sun.xml.wss.impl.WssSoapFaultException: Authentication of Username Password Token Failed;"))
+                    if (strErrorMessage.Contains("com.sun.xml.wss.impl.WssSoapFaultException: Authentication of Username Password Token Failed;"))
                     {
-                        strErrorMesssage = "Username/Password is invalid";
+                        strErrorMessage = "Username/Password is invalid";
                     }
 
                     // When the fault has a detail element its text is appended, so fault string X
@@ -154,13 +154,13 @@ namespace DataWizardNG.Plugins.Target.DordeDex
                     if (xdResponse.SelectNodes("SOAP-ENV:Envelope/SOAP-ENV:Body/SOAP-ENV:Fault/detail", nsmgr).Count > 0)
                     {
                         XmlNode xdDetailNode = xdResponse.SelectSingleNode("SOAP-ENV:Envelope/SOAP-ENV:Body/SOAP-ENV:Fault/detail", nsmgr);
-                        strErrorMesssage = strErrorMesssage + ": " + xdDetailNode.InnerText;
+                        strErrorMessage = strErrorMessage + ": " + xdDetailNode.InnerText;
                     }
 
 
                     // The original WebException stays as InnerException, so its status and
                     // response remain reachable.
-                    var exception = new Exception(strErrorMesssage, ex);
+                    var exception = new Exception(strErrorMessage, ex);
                     throw exception;
                 }
                 else
@@ -175,23 +175,23 @@ namespace DataWizardNG.Plugins.Target.DordeDex
         {
             // The sch prefix is bound to the configured base address plus the schema path, the
             // namespace the renamed body elements rely on.
-            string wappedString = "<soapenv:Envelope xmlns:soapenv=\"http://schemas.xmlsoap.org/soap/envelope/\" xmlns:sch=\"" + ConfigurationManager.ConnectionStrings["BelveRel_NorthAmerica"].ConnectionString + "/connectors/soap/addressbook/schemas\">\r\n";
-            wappedString += "<soapenv:Header>\r\n";
-            wappedString += "<wsse:Security mustUnderstand=\"1\" xmlns:wsse=\"http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-wssecurity-secext-1.0.xsd\">\r\n";
-            wappedString += "<wsse:UsernameToken xmlns:wsu=\"http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-wssecurity-utility-1.0.xsd\">\r\n";
+            string wrappedString = "<soapenv:Envelope xmlns:soapenv=\"http://schemas.xmlsoap.org/soap/envelope/\" xmlns:sch=\"" + ConfigurationManager.ConnectionStrings["BelveRel_NorthAmerica"].ConnectionString + "/connectors/soap/addressbook/schemas\">\r\n";
+            wrappedString += "<soapenv:Header>\r\n";
+            wrappedString += "<wsse:Security mustUnderstand=\"1\" xmlns:wsse=\"http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-wssecurity-secext-1.0.xsd\">\r\n";
+            wrappedString += "<wsse:UsernameToken xmlns:wsu=\"http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-wssecurity-utility-1.0.xsd\">\r\n";
             // Escape replaces characters such as < and & so a credential cannot break the header
             // markup.
-            wappedString += "<wsse:Username>" + System.Security.SecurityElement.Escape(UserName) + "</wsse:Username>\r\n";
-            wappedString += "<wsse:Password Type=\"http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-username-token-profile-1.0#PasswordText\">" + System.Security.SecurityElement.Escape(Password) + "</wsse:Password>\r\n";
-            wappedString += "</wsse:UsernameToken>\r\n";
-            wappedString += "</wsse:Security>\r\n";
-            wappedString += "</soapenv:Header>\r\n";
-            wappedString += "<soapenv:Body>\r\n";
-            wappedString += xmlString;
-            wappedString += "</soapenv:Body>\r\n";
-            wappedString += "</soapenv:Envelope>\r\n";
+            wrappedString += "<wsse:Username>" + System.Security.SecurityElement.Escape(UserName) + "</wsse:Username>\r\n";
+            wrappedString += "<wsse:Password Type=\"http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-username-token-profile-1.0#PasswordText\">" + System.Security.SecurityElement.Escape(Password) + "</wsse:Password>\r\n";
+            wrappedString += "</wsse:UsernameToken>\r\n";
+            wrappedString += "</wsse:Security>\r\n";
+            wrappedString += "</soapenv:Header>\r\n";
+            wrappedString += "<soapenv:Body>\r\n";
+            wrappedString += xmlString;
+            wrappedString += "</soapenv:Body>\r\n";
+            wrappedString += "</soapenv:Envelope>\r\n";
 
-            return wappedString;
+            return wrappedString;
         }
 
         //Serialize the object to xml string
