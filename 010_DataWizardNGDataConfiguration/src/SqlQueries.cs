@@ -49,8 +49,7 @@ namespace DataWizardNG.Data.Configuration
 
             queryList.Add(new SqlQuery { Description = "Custom SQL Query", Name = "Custom SQL Query", ProductType = "", Query = "", UploadType = "" });
 
-            string path = string.Empty;
-            path = (Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\Plugins").Replace("file:\\", string.Empty);
+            string path = (Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\Plugins").Replace("file:\\", string.Empty);
 
             if (File.Exists(Path.Combine(path, "SqlQueries.xml")))
             {
@@ -102,8 +101,7 @@ namespace DataWizardNG.Data.Configuration
 
             queryList.Add(new SqlQuery { Description = "Custom SQL Query", Name = "Custom SQL Query", ProductType = "", Query = "", UploadType = "" });
 
-            string path = string.Empty;
-            path = (Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\Plugins").Replace("file:\\", string.Empty);
+            string path = (Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\Plugins").Replace("file:\\", string.Empty);
 
             if (File.Exists(Path.Combine(path, "SqlQueries.xml")))
             {
