@@ -553,11 +553,7 @@ namespace DataWizardNG.Plugins.Target.ConnectNG
                 ws.WriteLine(temp);
             }
             ws.WriteLine("--" + boundary);
-
-            {
-                string temp = headerFile;
-                ws.Write(temp);
-            }
+            ws.Write(headerFile);
         }
 
         /// <summary>
