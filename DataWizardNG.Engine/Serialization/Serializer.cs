@@ -33,55 +33,42 @@ using System.Xml;
         {
             lock (lockObject)
             {
-                bool isComplete = false;
-                while (isComplete == false)
+                if (uploads.UploadItems == null)
+                    uploads.UploadItems = new SafeObservable<UploadItem>();
+
+                var xDoc = new XmlDocument();
+
+                // Write Header
+                XmlDeclaration xDec = xDoc.CreateXmlDeclaration("1.0", null, null);
+                xDoc.AppendChild(xDec);
+
+                //create upload items
+                XmlElement uploadItems = xDoc.CreateElement("Uploads");
+
+                foreach (UploadItem uploadItem in uploads.UploadItems)
                 {
-                    try
-                    {
-                        if (uploads.UploadItems == null)
-                            uploads.UploadItems = new SafeObservable<UploadItem>();
+                    XmlElement xNode_UploadItem = xDoc.CreateElement("UploadItem");
+                    xNode_UploadItem.SetAttribute("UploadNow", uploadItem.UploadNow.ToString());
+                    xNode_UploadItem.SetAttribute("RetryCount", uploadItem.RetryCount.ToString());
+                    xNode_UploadItem.SetAttribute("Status", uploadItem.Status);
+                    xNode_UploadItem.SetAttribute("DataSourceName", uploadItem.DataSourceName);
+                    xNode_UploadItem.SetAttribute("Enabled", uploadItem.Enabled.ToString());
+                    xNode_UploadItem.SetAttribute("Frequency", uploadItem.Frequency);
+                    xNode_UploadItem.SetAttribute("LastRunResult", uploadItem.LastRunResult);
+                    xNode_UploadItem.SetAttribute("LastRunTime", uploadItem.LastRunTime.HasValue ? uploadItem.LastRunTime.ToString() : string.Empty);
+                    xNode_UploadItem.SetAttribute("SqlQueryName", uploadItem.SqlQueryName);
+                    xNode_UploadItem.SetAttribute("NextRunTime", uploadItem.NextRunTime.ToString());
+                    xNode_UploadItem.SetAttribute("Name", uploadItem.Name);
+                    xNode_UploadItem.SetAttribute("Id", uploadItem.Id.ToString());
+                    xNode_UploadItem.SetAttribute("ProductType", uploadItem.ProductType);
+                    xNode_UploadItem.SetAttribute("UploadType", uploadItem.UploadType);
 
-                        var xDoc = new XmlDocument();
-
-                        // Write Header
-                        XmlDeclaration xDec = xDoc.CreateXmlDeclaration("1.0", null, null);
-                        xDoc.AppendChild(xDec);
-
-                        //create upload items
-                        XmlElement uploadItems = xDoc.CreateElement("Uploads");
-
-                        foreach (UploadItem uploadItem in uploads.UploadItems)
-                        {
-                            XmlElement xNode_UploadItem = xDoc.CreateElement("UploadItem");
-                            xNode_UploadItem.SetAttribute("UploadNow", uploadItem.UploadNow.ToString());
-                            xNode_UploadItem.SetAttribute("RetryCount", uploadItem.RetryCount.ToString());
-                            xNode_UploadItem.SetAttribute("Status", uploadItem.Status);
-                            xNode_UploadItem.SetAttribute("DataSourceName", uploadItem.DataSourceName);
-                            xNode_UploadItem.SetAttribute("Enabled", uploadItem.Enabled.ToString());
-                            xNode_UploadItem.SetAttribute("Frequency", uploadItem.Frequency);
-                            xNode_UploadItem.SetAttribute("LastRunResult", uploadItem.LastRunResult);
-                            xNode_UploadItem.SetAttribute("LastRunTime", uploadItem.LastRunTime.HasValue ? uploadItem.LastRunTime.ToString() : string.Empty);
-                            xNode_UploadItem.SetAttribute("SqlQueryName", uploadItem.SqlQueryName);
-                            xNode_UploadItem.SetAttribute("NextRunTime", uploadItem.NextRunTime.ToString());
-                            xNode_UploadItem.SetAttribute("Name", uploadItem.Name);
-                            xNode_UploadItem.SetAttribute("Id", uploadItem.Id.ToString());
-                            xNode_UploadItem.SetAttribute("ProductType", uploadItem.ProductType);
-                            xNode_UploadItem.SetAttribute("UploadType", uploadItem.UploadType);
-
-                            // Store element
-                            uploadItems.AppendChild(xNode_UploadItem);
-                        }
-
-                        xDoc.AppendChild(uploadItems);
-                        SaveXml(xDoc, fileName);
-                    }
-                    catch (Exception ex) when (ex.Message.Contains("another process"))
-                    {
-                        isComplete = false;
-                        continue;
-                    }
-                    isComplete = true;
+                    // Store element
+                    uploadItems.AppendChild(xNode_UploadItem);
                 }
+
+                xDoc.AppendChild(uploadItems);
+                SaveXml(xDoc, fileName);
             }
         }
 
@@ -146,49 +133,36 @@ using System.Xml;
         {
             lock (lockObject)
             {
-                bool isComplete = false;
-                while (isComplete == false)
+                var xDoc = new XmlDocument();
+
+                // Write Header
+                XmlDeclaration xDec = xDoc.CreateXmlDeclaration("1.0", null, null);
+                xDoc.AppendChild(xDec);
+
+                //create history items
+                XmlElement historyItems = xDoc.CreateElement("UploadHistory");
+
+                foreach (UploadHistoryItem historyItem in uploadHistory.UploadHistoryItems)
                 {
-                    try
-                    {
-                        var xDoc = new XmlDocument();
+                    XmlElement xNode_Item = xDoc.CreateElement("UploadHistoryItem");
+                    xNode_Item.SetAttribute("CompletedOn", historyItem.CompletedOn.ToString());
+                    xNode_Item.SetAttribute("DataSourceName", historyItem.DataSourceName);
+                    xNode_Item.SetAttribute("ErrorMessage", historyItem.ErrorMessage);
+                    xNode_Item.SetAttribute("StackTrace", historyItem.StackTrace);
+                    xNode_Item.SetAttribute("Result", historyItem.Result);
+                    xNode_Item.SetAttribute("Name", historyItem.Name);
+                    xNode_Item.SetAttribute("CompletedUploadId", historyItem.CompletedUploadId);
+                    xNode_Item.SetAttribute("UploadId", historyItem.UploadId.ToString());
+                    xNode_Item.SetAttribute("ProductType", historyItem.ProductType.ToString());
+                    xNode_Item.SetAttribute("UploadType", historyItem.UploadType.ToString());
 
-                        // Write Header
-                        XmlDeclaration xDec = xDoc.CreateXmlDeclaration("1.0", null, null);
-                        xDoc.AppendChild(xDec);
-
-                        //create history items
-                        XmlElement historyItems = xDoc.CreateElement("UploadHistory");
-
-                        foreach (UploadHistoryItem historyItem in uploadHistory.UploadHistoryItems)
-                        {
-                            XmlElement xNode_Item = xDoc.CreateElement("UploadHistoryItem");
-                            xNode_Item.SetAttribute("CompletedOn", historyItem.CompletedOn.ToString());
-                            xNode_Item.SetAttribute("DataSourceName", historyItem.DataSourceName);
-                            xNode_Item.SetAttribute("ErrorMessage", historyItem.ErrorMessage);
-                            xNode_Item.SetAttribute("StackTrace", historyItem.StackTrace);
-                            xNode_Item.SetAttribute("Result", historyItem.Result);
-                            xNode_Item.SetAttribute("Name", historyItem.Name);
-                            xNode_Item.SetAttribute("CompletedUploadId", historyItem.CompletedUploadId);
-                            xNode_Item.SetAttribute("UploadId", historyItem.UploadId.ToString());
-                            xNode_Item.SetAttribute("ProductType", historyItem.ProductType.ToString());
-                            xNode_Item.SetAttribute("UploadType", historyItem.UploadType.ToString());
-
-                            // Store element
-                            historyItems.AppendChild(xNode_Item);
-                        }
-
-                        xDoc.AppendChild(historyItems);
-
-                        SaveXml(xDoc, "UploadHistory.xml");
-                    }
-                    catch (Exception ex) when (ex.Message.Contains("another process"))
-                    {
-                        isComplete = false;
-                        continue;
-                    }
-                    isComplete = true;
+                    // Store element
+                    historyItems.AppendChild(xNode_Item);
                 }
+
+                xDoc.AppendChild(historyItems);
+
+                SaveXml(xDoc, "UploadHistory.xml");
             }
         }
 
@@ -248,216 +222,203 @@ using System.Xml;
         {
             lock (lockObject)
             {
-                bool isComplete = false;
-                while (isComplete == false)
+                var xDoc = new XmlDocument();
+
+                // Write Header
+                XmlDeclaration xDec = xDoc.CreateXmlDeclaration("1.0", null, null);
+                xDoc.AppendChild(xDec);
+
+                XmlElement uploadNode = xDoc.CreateElement("Upload");
+                uploadNode.SetAttribute("Enabled", upload.Enabled.ToString());
+                uploadNode.SetAttribute("Type", upload.UploadType);
+                uploadNode.SetAttribute("StartDate", upload.StartDate.ToString());
+                uploadNode.SetAttribute("StartTime", upload.StartTime.ToString());
+                uploadNode.SetAttribute("Id", upload.Id.ToString());
+                uploadNode.SetAttribute("Name", upload.Name);
+
+                XmlElement xNodeProduct = xDoc.CreateElement("Product");
+                xNodeProduct.SetAttribute("Type", upload.ProductType);
+
+                XmlElement xNodeCredentials = xDoc.CreateElement("Credentials");
+                xNodeCredentials.SetAttribute("Username", upload.Username);
+                xNodeCredentials.SetAttribute("Password", upload.Password);
+                xNodeProduct.AppendChild(xNodeCredentials);
+                uploadNode.AppendChild(xNodeProduct);
+
+                // Store element
+                if (upload.UploadType == "Auto Notification")
                 {
-                    try
-                    {
-                        var xDoc = new XmlDocument();
-
-                        // Write Header
-                        XmlDeclaration xDec = xDoc.CreateXmlDeclaration("1.0", null, null);
-                        xDoc.AppendChild(xDec);
-
-                        XmlElement uploadNode = xDoc.CreateElement("Upload");
-                        uploadNode.SetAttribute("Enabled", upload.Enabled.ToString());
-                        uploadNode.SetAttribute("Type", upload.UploadType);
-                        uploadNode.SetAttribute("StartDate", upload.StartDate.ToString());
-                        uploadNode.SetAttribute("StartTime", upload.StartTime.ToString());
-                        uploadNode.SetAttribute("Id", upload.Id.ToString());
-                        uploadNode.SetAttribute("Name", upload.Name);
-
-                        XmlElement xNodeProduct = xDoc.CreateElement("Product");
-                        xNodeProduct.SetAttribute("Type", upload.ProductType);
-
-                        XmlElement xNodeCredentials = xDoc.CreateElement("Credentials");
-                        xNodeCredentials.SetAttribute("Username", upload.Username);
-                        xNodeCredentials.SetAttribute("Password", upload.Password);
-                        xNodeProduct.AppendChild(xNodeCredentials);
-                        uploadNode.AppendChild(xNodeProduct);
-
-                        // Store element
-                        if (upload.UploadType == "Auto Notification")
-                        {
-                            XmlElement auto = xDoc.CreateElement("AutoNotification");
-                            auto.SetAttribute("TemplateName", upload.AutoNotification.TemplateName);
-                            auto.SetAttribute("ContactType", upload.AutoNotification.ContactType.ToString());
-                            auto.SetAttribute("TimeZone", upload.AutoNotification.TimeZoneID.ToString());
-                            auto.SetAttribute("TimeToSend", upload.AutoNotification.TimeToSend);
-                            uploadNode.AppendChild(auto);
-                        }
-
-                        if (upload.UploadType == "Contacts" & (upload.ProductType == "BelveRel (North America)" || upload.ProductType == "BelveRel (Global)"))
-                        {
-                            XmlElement contacts = xDoc.CreateElement("Contacts");
-                            contacts.SetAttribute("UpdateAddressBook", upload.Contacts.UpdateAddressBook.ToString());
-                            contacts.SetAttribute("ReplaceAddressBook", upload.Contacts.ReplaceAddressBook.ToString());
-                            contacts.SetAttribute("EmptyGroups", upload.Contacts.EmptyGroups.ToString());
-                            uploadNode.AppendChild(contacts);
-                        }
-
-                        if (upload.UploadType == "Contacts" & upload.ProductType == "Connect 5")
-                        {
-                            XmlElement contacts = xDoc.CreateElement("Contacts");
-                            contacts.SetAttribute("Type", upload.Contacts.ContactType.ToString());
-                            contacts.SetAttribute("PreserveData", upload.Contacts.PreserveData.ToString());
-                            contacts.SetAttribute("RefreshGroups", upload.Contacts.RefreshGroups.ToString());
-                            XmlElement removeByRefreshes = xDoc.CreateElement("RemoveByRefreshes");
-
-                            if (upload.Contacts.RemoveByRefreshAdmin)
-                            {
-                                XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
-                                removeByRefresh.SetAttribute("Type", "Admin");
-                                removeByRefreshes.AppendChild(removeByRefresh);
-                            }
-
-                            if (upload.Contacts.RemoveByRefreshFaculty)
-                            {
-                                XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
-                                removeByRefresh.SetAttribute("Type", "Faculty");
-                                removeByRefreshes.AppendChild(removeByRefresh);
-                            }
-
-                            if (upload.Contacts.RemoveByRefreshOther)
-                            {
-                                XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
-                                removeByRefresh.SetAttribute("Type", "Other");
-                                removeByRefreshes.AppendChild(removeByRefresh);
-                            }
-
-                            if (upload.Contacts.RemoveByRefreshStudent)
-                            {
-                                XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
-                                removeByRefresh.SetAttribute("Type", "Student");
-                                removeByRefreshes.AppendChild(removeByRefresh);
-                            }
-
-                            if (upload.Contacts.RemoveByRefreshStaff)
-                            {
-                                XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
-                                removeByRefresh.SetAttribute("Type", "Staff");
-                                removeByRefreshes.AppendChild(removeByRefresh);
-                            }
-
-                            if (upload.Contacts.RemoveByRefreshResident)
-                            {
-                                XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
-                                removeByRefresh.SetAttribute("Type", "Resident");
-                                removeByRefreshes.AppendChild(removeByRefresh);
-                            }
-
-                            if (upload.Contacts.RemoveByRefreshBusiness)
-                            {
-                                XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
-                                removeByRefresh.SetAttribute("Type", "Business");
-                                removeByRefreshes.AppendChild(removeByRefresh);
-                            }
-
-                            if (upload.Contacts.RemoveByRefreshEmployee)
-                            {
-                                XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
-                                removeByRefresh.SetAttribute("Type", "Employee");
-                                removeByRefreshes.AppendChild(removeByRefresh);
-                            }
-
-                            if (upload.Contacts.RemoveByRefreshProspect)
-                            {
-                                XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
-                                removeByRefresh.SetAttribute("Type", "Prospect");
-                                removeByRefreshes.AppendChild(removeByRefresh);
-                            }
-
-                            contacts.AppendChild(removeByRefreshes);
-                            uploadNode.AppendChild(contacts);
-                        }
-
-                        XmlElement xNode_DataSourceProperties = xDoc.CreateElement("DataSourceProperties");
-                        foreach (string key in upload.DataSourceProperties.Keys)
-                        {
-                            XmlElement xNode_Property = xDoc.CreateElement("DataSourceProperty");
-                            xNode_Property.SetAttribute("Value", upload.DataSourceProperties[key]);
-                            xNode_Property.SetAttribute("Property", key);
-                            xNode_DataSourceProperties.AppendChild(xNode_Property);
-                        }
-
-                        uploadNode.AppendChild(xNode_DataSourceProperties);
-                        xDoc.AppendChild(uploadNode);
-
-                        XmlElement headers = xDoc.CreateElement("Headers");
-                        headers.SetAttribute("ContainsHeaderRow", upload.ContainsHeaderRow.ToString());
-                        foreach (HeaderItem headerItem in upload.Headers)
-                        {
-                            XmlElement xNode_Header = xDoc.CreateElement("Header");
-                            xNode_Header.SetAttribute("Position", headerItem.Column.ToString());
-                            xNode_Header.SetAttribute("Name", headerItem.SelectedProductHeader);
-                            headers.AppendChild(xNode_Header);
-                        }
-
-                        uploadNode.AppendChild(headers);
-
-                        XmlElement scheduleNode = xDoc.CreateElement("Schedule");
-                        scheduleNode.SetAttribute("Type", "Weekly");
-                        scheduleNode.SetAttribute("Reoccurs", upload.Schedule.NWeeks.ToString());
-
-                        if (upload.Schedule.Sunday)
-                        {
-                            XmlElement day = xDoc.CreateElement("WeekDay");
-                            day.SetAttribute("Day", "Sunday");
-                            scheduleNode.AppendChild(day);
-                        }
-
-                        if (upload.Schedule.Monday)
-                        {
-                            XmlElement day = xDoc.CreateElement("WeekDay");
-                            day.SetAttribute("Day", "Monday");
-                            scheduleNode.AppendChild(day);
-                        }
-
-                        if (upload.Schedule.Tuesday)
-                        {
-                            XmlElement day = xDoc.CreateElement("WeekDay");
-                            day.SetAttribute("Day", "Tuesday");
-                            scheduleNode.AppendChild(day);
-                        }
-
-                        if (upload.Schedule.Wednesday)
-                        {
-                            XmlElement day = xDoc.CreateElement("WeekDay");
-                            day.SetAttribute("Day", "Wednesday");
-                            scheduleNode.AppendChild(day);
-                        }
-
-                        if (upload.Schedule.Thursday)
-                        {
-                            XmlElement day = xDoc.CreateElement("WeekDay");
-                            day.SetAttribute("Day", "Thursday");
-                            scheduleNode.AppendChild(day);
-                        }
-
-                        if (upload.Schedule.Friday)
-                        {
-                            XmlElement day = xDoc.CreateElement("WeekDay");
-                            day.SetAttribute("Day", "Friday");
-                            scheduleNode.AppendChild(day);
-                        }
-
-                        if (upload.Schedule.Saturday)
-                        {
-                            XmlElement day = xDoc.CreateElement("WeekDay");
-                            day.SetAttribute("Day", "Saturday");
-                            scheduleNode.AppendChild(day);
-                        }
-
-                        uploadNode.AppendChild(scheduleNode);
-                        SaveXml(xDoc, upload.Id.ToString() + ".xml");
-                    }
-                    catch (Exception ex) when (ex.Message.Contains("another process"))
-                    {
-                        isComplete = false;
-                        continue;
-                    }
-                    isComplete = true;
+                    XmlElement auto = xDoc.CreateElement("AutoNotification");
+                    auto.SetAttribute("TemplateName", upload.AutoNotification.TemplateName);
+                    auto.SetAttribute("ContactType", upload.AutoNotification.ContactType.ToString());
+                    auto.SetAttribute("TimeZone", upload.AutoNotification.TimeZoneID.ToString());
+                    auto.SetAttribute("TimeToSend", upload.AutoNotification.TimeToSend);
+                    uploadNode.AppendChild(auto);
                 }
+
+                if (upload.UploadType == "Contacts" & (upload.ProductType == "BelveRel (North America)" || upload.ProductType == "BelveRel (Global)"))
+                {
+                    XmlElement contacts = xDoc.CreateElement("Contacts");
+                    contacts.SetAttribute("UpdateAddressBook", upload.Contacts.UpdateAddressBook.ToString());
+                    contacts.SetAttribute("ReplaceAddressBook", upload.Contacts.ReplaceAddressBook.ToString());
+                    contacts.SetAttribute("EmptyGroups", upload.Contacts.EmptyGroups.ToString());
+                    uploadNode.AppendChild(contacts);
+                }
+
+                if (upload.UploadType == "Contacts" & upload.ProductType == "Connect 5")
+                {
+                    XmlElement contacts = xDoc.CreateElement("Contacts");
+                    contacts.SetAttribute("Type", upload.Contacts.ContactType.ToString());
+                    contacts.SetAttribute("PreserveData", upload.Contacts.PreserveData.ToString());
+                    contacts.SetAttribute("RefreshGroups", upload.Contacts.RefreshGroups.ToString());
+                    XmlElement removeByRefreshes = xDoc.CreateElement("RemoveByRefreshes");
+
+                    if (upload.Contacts.RemoveByRefreshAdmin)
+                    {
+                        XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
+                        removeByRefresh.SetAttribute("Type", "Admin");
+                        removeByRefreshes.AppendChild(removeByRefresh);
+                    }
+
+                    if (upload.Contacts.RemoveByRefreshFaculty)
+                    {
+                        XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
+                        removeByRefresh.SetAttribute("Type", "Faculty");
+                        removeByRefreshes.AppendChild(removeByRefresh);
+                    }
+
+                    if (upload.Contacts.RemoveByRefreshOther)
+                    {
+                        XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
+                        removeByRefresh.SetAttribute("Type", "Other");
+                        removeByRefreshes.AppendChild(removeByRefresh);
+                    }
+
+                    if (upload.Contacts.RemoveByRefreshStudent)
+                    {
+                        XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
+                        removeByRefresh.SetAttribute("Type", "Student");
+                        removeByRefreshes.AppendChild(removeByRefresh);
+                    }
+
+                    if (upload.Contacts.RemoveByRefreshStaff)
+                    {
+                        XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
+                        removeByRefresh.SetAttribute("Type", "Staff");
+                        removeByRefreshes.AppendChild(removeByRefresh);
+                    }
+
+                    if (upload.Contacts.RemoveByRefreshResident)
+                    {
+                        XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
+                        removeByRefresh.SetAttribute("Type", "Resident");
+                        removeByRefreshes.AppendChild(removeByRefresh);
+                    }
+
+                    if (upload.Contacts.RemoveByRefreshBusiness)
+                    {
+                        XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
+                        removeByRefresh.SetAttribute("Type", "Business");
+                        removeByRefreshes.AppendChild(removeByRefresh);
+                    }
+
+                    if (upload.Contacts.RemoveByRefreshEmployee)
+                    {
+                        XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
+                        removeByRefresh.SetAttribute("Type", "Employee");
+                        removeByRefreshes.AppendChild(removeByRefresh);
+                    }
+
+                    if (upload.Contacts.RemoveByRefreshProspect)
+                    {
+                        XmlElement removeByRefresh = xDoc.CreateElement("RemoveByRefresh");
+                        removeByRefresh.SetAttribute("Type", "Prospect");
+                        removeByRefreshes.AppendChild(removeByRefresh);
+                    }
+
+                    contacts.AppendChild(removeByRefreshes);
+                    uploadNode.AppendChild(contacts);
+                }
+
+                XmlElement xNode_DataSourceProperties = xDoc.CreateElement("DataSourceProperties");
+                foreach (string key in upload.DataSourceProperties.Keys)
+                {
+                    XmlElement xNode_Property = xDoc.CreateElement("DataSourceProperty");
+                    xNode_Property.SetAttribute("Value", upload.DataSourceProperties[key]);
+                    xNode_Property.SetAttribute("Property", key);
+                    xNode_DataSourceProperties.AppendChild(xNode_Property);
+                }
+
+                uploadNode.AppendChild(xNode_DataSourceProperties);
+                xDoc.AppendChild(uploadNode);
+
+                XmlElement headers = xDoc.CreateElement("Headers");
+                headers.SetAttribute("ContainsHeaderRow", upload.ContainsHeaderRow.ToString());
+                foreach (HeaderItem headerItem in upload.Headers)
+                {
+                    XmlElement xNode_Header = xDoc.CreateElement("Header");
+                    xNode_Header.SetAttribute("Position", headerItem.Column.ToString());
+                    xNode_Header.SetAttribute("Name", headerItem.SelectedProductHeader);
+                    headers.AppendChild(xNode_Header);
+                }
+
+                uploadNode.AppendChild(headers);
+
+                XmlElement scheduleNode = xDoc.CreateElement("Schedule");
+                scheduleNode.SetAttribute("Type", "Weekly");
+                scheduleNode.SetAttribute("Reoccurs", upload.Schedule.NWeeks.ToString());
+
+                if (upload.Schedule.Sunday)
+                {
+                    XmlElement day = xDoc.CreateElement("WeekDay");
+                    day.SetAttribute("Day", "Sunday");
+                    scheduleNode.AppendChild(day);
+                }
+
+                if (upload.Schedule.Monday)
+                {
+                    XmlElement day = xDoc.CreateElement("WeekDay");
+                    day.SetAttribute("Day", "Monday");
+                    scheduleNode.AppendChild(day);
+                }
+
+                if (upload.Schedule.Tuesday)
+                {
+                    XmlElement day = xDoc.CreateElement("WeekDay");
+                    day.SetAttribute("Day", "Tuesday");
+                    scheduleNode.AppendChild(day);
+                }
+
+                if (upload.Schedule.Wednesday)
+                {
+                    XmlElement day = xDoc.CreateElement("WeekDay");
+                    day.SetAttribute("Day", "Wednesday");
+                    scheduleNode.AppendChild(day);
+                }
+
+                if (upload.Schedule.Thursday)
+                {
+                    XmlElement day = xDoc.CreateElement("WeekDay");
+                    day.SetAttribute("Day", "Thursday");
+                    scheduleNode.AppendChild(day);
+                }
+
+                if (upload.Schedule.Friday)
+                {
+                    XmlElement day = xDoc.CreateElement("WeekDay");
+                    day.SetAttribute("Day", "Friday");
+                    scheduleNode.AppendChild(day);
+                }
+
+                if (upload.Schedule.Saturday)
+                {
+                    XmlElement day = xDoc.CreateElement("WeekDay");
+                    day.SetAttribute("Day", "Saturday");
+                    scheduleNode.AppendChild(day);
+                }
+
+                uploadNode.AppendChild(scheduleNode);
+                SaveXml(xDoc, upload.Id.ToString() + ".xml");
             }
         }
 
